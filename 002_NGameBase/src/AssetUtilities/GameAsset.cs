@@ -1,0 +1,12 @@
+using Microsoft.Xna.Framework.Content;
+using System.Xml.Serialization;
+
+namespace NGameBase.AssetUtilities
+{
+    /// <summary>
+    /// Marker type for game assets; adds nothing to AssetType.
+    /// </summary>
+    public class GameAsset : AssetType
+    {
+    }
+}

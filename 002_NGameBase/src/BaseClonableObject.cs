@@ -1,0 +1,75 @@
+using System;
+using System.Collections;
+using System.Reflection;
+
+namespace NGameBase
+{
+    public abstract class BaseClonableObject: ICloneable
+    {
+        public object Clone()
+        {
+            object objClone = Activator.CreateInstance(this.GetType());
+            // Only public instance fields are copied. Index i assumes both lists share the same
+            // order, which holds because both come from the same runtime type.
+            FieldInfo[] objFields = objClone.GetType().GetFields();
+            int i = 0;
+            foreach (FieldInfo fieldInfo in this.GetType().GetFields())
+            {
+                Type typeOfIFace = fieldInfo.FieldType.GetInterface("ICloneable", true);
+                if (typeOfIFace != null)
+                {
+                    ICloneable cloneableClone = (((ICloneable)fieldInfo.GetValue(this)));
+                    // Cloneable fields get a deep copy. Other fields get their value copied, so
+                    // reference types are shared.
+                    objFields[i].SetValue(objClone, cloneableClone == null ? null : cloneableClone.Clone());
+                }
+                else
+                    objFields[i].SetValue(objClone, fieldInfo.GetValue(this));
+                Type enumerableType = fieldInfo.FieldType.GetInterface("IEnumerable", true);
+                if (enumerableType != null)
+                {
+                    IEnumerable enumerable = ((IEnumerable)fieldInfo.GetValue(this));
+                    Type listType = objFields[i].FieldType.GetInterface("IList", true);
+                    Type dictionaryType = objFields[i].FieldType.GetInterface("IDictionary", true);
+                    int j = 0;
+                    if (listType != null && enumerable != null)
+                    {
+                        // This writes into the list already copied above, in place. Items that
+                        // cannot be cloned stay shared references.
+                        IList list = ((IList)objFields[i].GetValue(objClone));
+                        foreach (object objItem in enumerable)
+                        {
+                            typeOfIFace = objItem.GetType().GetInterface("ICloneable", true);
+                            if (typeOfIFace != null)
+                            {
+                                ICloneable cloneableItem = ((ICloneable)objItem);
+                                list[j] = cloneableItem.Clone();
+                            }
+                            j++;
+                        }
+                    }
+                    else if (dictionaryType != null && enumerable != null)
+                    {
+                        IDictionary dic = ((IDictionary)objFields[i].GetValue(objClone));
+                        j = 0;
+                        foreach (DictionaryEntry item in enumerable)
+                        {
+                            typeOfIFace = item.Value.GetType().GetInterface("ICloneable", true);
+                            if (typeOfIFace != null)
+                            {
+                                ICloneable cloneableItem = ((ICloneable)item.Value);
+                                // Replaces the values with clones but keeps the keys. Changing the
+                                // dictionary while enumerating can throw when it is the same
+                                // instance as the source.
+                                dic[item.Key] = cloneableItem.Clone();
+                            }
+                            j++;
+                        }
+                    }
+                }
+                i++;
+            }
+            return objClone;
+        }
+    }
+}

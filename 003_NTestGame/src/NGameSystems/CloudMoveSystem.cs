@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using NGameBase;
+using NGameBase.Actors;
+using NGameBase.Managers;
+using NGameBase.AssetUtilities;
+using Microsoft.Xna.Framework;
+using FarseerGames.FarseerXNAPhysics;
+using FarseerGames.FarseerXNAPhysics.Dynamics;
+using FarseerGames.FarseerXNAPhysics.Collisions;
+using FarseerGames.FarseerXNAPhysics.Factories;
+using FarseerGames.FarseerXNAPhysics.Geometries;
+
+
+namespace NGameSystems
+{
+    public class CloudMoveSystem : IGameSystem, IEventListener
+    {
+        /// <summary>
+        /// Maps each cloud actor to the flower actor it is steered towards.
+        /// </summary>
+        Dictionary<Actor, Actor> m_Clouds;  
+
+
+        public override bool Initialize()
+        {
+            base.Initialize();
+
+            m_Clouds = new Dictionary<Actor, Actor>();
+
+            Singleton<EventManager>.Instance.RegisterListener("globalcollision", this);
+
+            return true;
+        }
+
+        public override void Update( GameTime gametime )
+        {
+            // Each frame the cloud is given a velocity of ten times its offset to the target, so
+            // it slows as it closes in. For an offset of (3, -4) the velocity is (30, -40).
+            foreach( Actor a in m_Clouds.Keys )
+            {
+                Actor v = m_Clouds[ a ];
+                Vector3 dir = v.Position - a.Position;
+                Vector2 v2Dir = new Vector2( dir.X, dir.Y ) * 10;
+                GameEvent clcl = new GameEvent( "SetVelocity", this, v2Dir );
+
+                a.HandleLocalEvent( clcl, false );
+            }
+        }
+
+        public override bool ShutDown()
+        {
+            return true;
+        }
+
+        public override bool LoadLevel()
+        {
+            return true;
+        }
+
+        public override bool UnloadLevel()
+        {
+            return true;
+        }
+
+        public void HandleEvent( GameEvent ev )
+        {
+            if( ev.Name == "collision" )
+            {
+                // The sender body is taken as the cloud and the data body as the other party; a
+                // collision reported the other way round is ignored.
+                RigidBody bodA = ( RigidBody ) ev.Sender;
+
+                Physics2DComponent aA = ( Physics2DComponent ) bodA.Tag;
+                
+
+                Actor owner = aA.Owner;
+
+                // Leaves on any collision that is not a cloud hitting a bee, matched by substrings
+                // of the actor names.
+                if( !owner.Name.Contains( "Cloud" ) )
+                {
+                    return;
+                }
+
+                RigidBody bodB = ( RigidBody ) ev.Data;
+
+                Physics2DComponent aB = ( Physics2DComponent ) bodB.Tag;
+
+
+                Actor owner2 = aB.Owner;
+
+                if( !owner2.Name.Contains( "Bee" ) )
+                {
+                    return;
+                }
+
+                foreach( ActorComponent aC in owner2.Components )
+                {
+                    if( aC is BeeController )
+                    {
+                        EColor colorBee = ( ( BeeController ) aC ).Color;
+
+                        foreach( ActorComponent flower in Singleton<DataManager>.Instance.ActorComponents[ typeof( FlowerComponent ) ] )
+                        {
+                            FlowerComponent fA = ( FlowerComponent ) flower;
+
+                            if( fA.Color == colorBee )
+                            {
+                                // Every flower of the bee's colour overwrites the entry, so the
+                                // cloud chases the last matching flower in the list.
+                                m_Clouds[ owner ] = fA.Owner;
+
+                            }
+
+                        }
+                    }
+                }
+            }
+            
+        }
+    }
+}
