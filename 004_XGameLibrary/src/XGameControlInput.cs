@@ -1,5 +1,3 @@
-using XGameInput;
-
 namespace XGameLibrary
 {
     /// <summary>
@@ -24,8 +22,8 @@ namespace XGameLibrary
 
         public enum ControlInputType
         {
-            Stick,
-            Switch
+            Analog,
+            Digital
         };
 
         /// <summary>
