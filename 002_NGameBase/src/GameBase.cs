@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using NGameBase.Managers;
-using NGameBase.Core;
 using NGameBase;
 using NGameBase.Actors;
 
@@ -101,7 +100,7 @@ namespace NGameBase
             Tick();
 
             // Use a dummy gametime if paused, otherwise the game will update
-            if (Singleton<DataManager>.Instance.RunState == GameRunState.PAUSED)
+            if (Singleton<DataManager>.Instance.RunState == DataManager.GameRunState.Paused)
                 Draw(new GameTime());
             else
                 Draw(Singleton<DataManager>.Instance.GameTime);
@@ -145,7 +144,7 @@ namespace NGameBase
         /// Stub, needed if a variable number of GPU resources were created that is not handled by the run time.
         /// </summary>
         /// <param name="loadAllContent"></param>
-        protected override void LoadGraphicsContent(bool loadAllContent)
+        protected virtual void LoadGraphicsContent(bool loadAllContent)
         {
         }
 
@@ -153,7 +152,7 @@ namespace NGameBase
         /// Stub.
         /// </summary>
         /// <param name="unloadAllContent"></param>
-        protected override void UnloadGraphicsContent(bool unloadAllContent)
+        protected virtual void UnloadGraphicsContent(bool unloadAllContent)
         {
         }
 

@@ -10,15 +10,17 @@ public class MyGraphicsDeviceManager : GraphicsDeviceManager
         : base(game)
     {
         m_WindowHandle = new IntPtr(0);
+        PreparingDeviceSettings += OnPreparingDeviceSettings;
     }
 
     public MyGraphicsDeviceManager(Microsoft.Xna.Framework.Game game, IntPtr window_handle)
         : base(game)
     {
         m_WindowHandle = window_handle;
+        PreparingDeviceSettings += OnPreparingDeviceSettings;
     }
 
-    protected override void OnPreparingDeviceSettings(Object sender, PreparingDeviceSettingsEventArgs args)
+    protected void OnPreparingDeviceSettings(Object sender, PreparingDeviceSettingsEventArgs args)
     {
         // With no handle given, the device settings are left unchanged.
         if (m_WindowHandle != new IntPtr(0))

@@ -16,6 +16,8 @@ namespace NGameBase
         private EColor m_Color;
         private ControllerComponent m_CurrentControllerComponent;
         private IController m_Controller;
+        private bool m_FirstAbilityHeld;
+        private bool m_SecondAbilityHeld;
 
         /// <summary>
         /// Constructor
@@ -174,6 +176,16 @@ namespace NGameBase
             
             movement = m_Controller.GetMovement();
             CurrentControllerComponent.OnDigitalMove(movement);
+
+            // Abilities are handed on once per press, so a held button does not repeat them.
+            bool first = m_Controller.IsButtonPressed(ESpecialGameButtons.FirstAbility);
+            if (first && !m_FirstAbilityHeld)
+                CurrentControllerComponent.OnSpecialAbility(ControllerComponent.SpecialAbility.FirstAbility);
+            m_FirstAbilityHeld = first;
+            bool second = m_Controller.IsButtonPressed(ESpecialGameButtons.SecondAbility);
+            if (second && !m_SecondAbilityHeld)
+                CurrentControllerComponent.OnSpecialAbility(ControllerComponent.SpecialAbility.SecondAbility);
+            m_SecondAbilityHeld = second;
         }
     }
 }

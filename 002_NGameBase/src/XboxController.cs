@@ -1,9 +1,8 @@
 using System;
 using Microsoft.Xna.Framework;
-using XGameLibrary.XGameControlInput;
-using XGameLibrary.XGameInput;
+using static XGameLibrary.XGameControlInput;
+using XGameLibrary;
 using NGameBase.Managers;
-using NGameBase.Core;
 
 namespace NGameBase
 {

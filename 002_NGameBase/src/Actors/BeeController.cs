@@ -187,13 +187,8 @@ namespace NGameBase.Actors
             m_VertexBuffer.SetData<VertexPositionColor>(m_LineList);
             
 
-            // Tell the GPU where to find the vertices
-            Singleton<GraphicsManager>.Instance.Device.Vertices[0].SetSource
-                (m_VertexBuffer, 0, VertexPositionColor.SizeInBytes);
-
-            // Describe contents of vertices
-            Singleton<GraphicsManager>.Instance.Device.VertexDeclaration = new VertexDeclaration
-                (Singleton<GraphicsManager>.Instance.Device, VertexPositionColor.VertexElements);
+            // Tell the GPU where to find the vertices; the buffer carries their declaration
+            Singleton<GraphicsManager>.Instance.Device.SetVertexBuffer(m_VertexBuffer);
 
             // Use a basic shader for line drawing
             basicEffect.DiffuseColor = color.ToVector3();
@@ -211,14 +206,11 @@ namespace NGameBase.Actors
             // Use the effect
             try
             {
-                basicEffect.Begin();
                 foreach (EffectPass pass in basicEffect.CurrentTechnique.Passes)
                 {
-                    pass.Begin();
+                    pass.Apply();
                     Singleton<GraphicsManager>.Instance.Device.DrawPrimitives(PrimitiveType.LineList, 0, m_LineList.Length / 2);
-                    pass.End();
                 }
-                basicEffect.End();
             }
             catch (NullReferenceException)
             {

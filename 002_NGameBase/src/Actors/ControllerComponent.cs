@@ -18,6 +18,7 @@ namespace NGameBase.Actors
     {
         public enum SpecialAbility
         {
+            ENone,
             FirstAbility,
             SecondAbility,
         }

@@ -11,6 +11,7 @@ namespace NGameBase.Actors
         Raindrop1,
         Raindrop2,
         Raindrop3,
-        Raindrop4
+        Raindrop4,
+        SmokeMachine
     }
 }

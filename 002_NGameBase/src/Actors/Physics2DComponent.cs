@@ -281,7 +281,7 @@ namespace NGameBase.Actors
                 other = e.Body2;  
             }
             GameEvent ev = new GameEvent("collision", sender, other);
-            Owner.HandleLocalEvent(ev);
+            Owner.HandleLocalEvent(ev, false);
 
             GameEvent evglobal = new GameEvent("globalcollision", sender, other);
             EventManager.Instance.SendEvent(evglobal);

@@ -106,7 +106,7 @@ namespace NGameBase.Actors
                     // the actor stays in range, once per matching actor.
                     if ((int)dif.Length() < TriggerDistance)
                     {
-                        GameEvent ev = new GameEvent(TriggerName, Owner);
+                        GameEvent ev = new GameEvent(TriggerName, Owner, null);
                         EventManager.Instance.SendEvent(ev);
                     }
                 }

@@ -21,14 +21,14 @@ namespace NGameBase.Managers
 		private AssetManager()
 		{
 			m_AssetTypeFolders = new Dictionary<Type, string>();
-			m_AssetTypeFolders[typeof(ActorAsset)] = "Actors\\";
-			m_AssetTypeFolders[typeof(Animated2DTexture)] = "Animations\\";
-			m_AssetTypeFolders[typeof(Basic2DTexture)] = "Textures\\";
-			m_AssetTypeFolders[typeof(ModelAsset)] = "Models\\";
-			m_AssetTypeFolders[typeof(PolygonAsset)] = "Polygons\\";
-			m_AssetTypeFolders[typeof(SoundAsset)] = "Sound\\";
-			m_AssetTypeFolders[typeof(FontAsset)] = "Fonts\\";
-			m_AssetTypeFolders[typeof(GameAsset)] = "Game\\";
+			m_AssetTypeFolders[typeof(ActorAsset)] = "Actors/";
+			m_AssetTypeFolders[typeof(Animated2DTexture)] = "Animations/";
+			m_AssetTypeFolders[typeof(Basic2DTexture)] = "Textures/";
+			m_AssetTypeFolders[typeof(ModelAsset)] = "Models/";
+			m_AssetTypeFolders[typeof(PolygonAsset)] = "Polygons/";
+			m_AssetTypeFolders[typeof(SoundAsset)] = "Sound/";
+			m_AssetTypeFolders[typeof(FontAsset)] = "Fonts/";
+			m_AssetTypeFolders[typeof(GameAsset)] = "Game/";
 
 			// Only these two types have file extensions; any other K throws KeyNotFoundException
 			// in GetUnprocessedAsset.
@@ -112,7 +112,7 @@ namespace NGameBase.Managers
 			// Folders are resolved next to the executing assembly, not the working directory.
 			String assemblyFilename = Path.GetDirectoryName(Path.GetFullPath(assembly.Location));
 
-			assemblyFilename += "\\" + path;
+			assemblyFilename += "/" + path;
 
 			var DirInfo = new DirectoryInfo(assemblyFilename);
 			var files = DirInfo.GetFiles("*.*");
@@ -142,7 +142,7 @@ namespace NGameBase.Managers
 				folder_name += ""; 
 				if (Path.GetFullPath(folder_name).Contains("Ragu"))
 				{
-					folder_name = "..\\" + folder_name;
+					folder_name = "../" + folder_name;
 				}
 			}
 

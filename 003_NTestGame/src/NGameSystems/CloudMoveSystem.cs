@@ -9,7 +9,6 @@ using Microsoft.Xna.Framework;
 using FarseerGames.FarseerXNAPhysics;
 using FarseerGames.FarseerXNAPhysics.Dynamics;
 using FarseerGames.FarseerXNAPhysics.Collisions;
-using FarseerGames.FarseerXNAPhysics.Factories;
 using FarseerGames.FarseerXNAPhysics.Geometries;
 
 
@@ -66,7 +65,7 @@ namespace NGameSystems
 
         public void HandleEvent( GameEvent ev )
         {
-            if( ev.Name == "collision" )
+            if( ev.Name == "globalcollision" )
             {
                 // The sender body is taken as the cloud and the data body as the other party; a
                 // collision reported the other way round is ignored.

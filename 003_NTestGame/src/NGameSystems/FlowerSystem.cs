@@ -7,8 +7,6 @@ using NGameBase;
 using NGameBase.AssetUtilities;
 using NGameBase.Graphics;
 using NGameBase.Actors;
-using NGameBase.Cameras;
-using NGameBase.Physics.SAT;
 using NTestGame;
 using NTestGame.GameStates;
 
@@ -35,9 +33,9 @@ namespace NGameSystems
             m_SpriteBatch = new SpriteBatch(Singleton<GraphicsManager>.Instance.Device);
             // All three colours start at 0 so the indexer reads in Render never miss a key.
             m_PointMap = new Dictionary<EColor, int>();
-            m_PointMap[EColor.PINK] = 0;
-            m_PointMap[EColor.YELLOW] = 0;
-            m_PointMap[EColor.WHITE] = 0;
+            m_PointMap[EColor.EPink] = 0;
+            m_PointMap[EColor.EYellow] = 0;
+            m_PointMap[EColor.EWhite] = 0;
             return true;
         }
         public override void Update(GameTime gametime)
@@ -98,7 +96,7 @@ namespace NGameSystems
 
         public override void Render(GameTime gametime)
         {
-            m_SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+            m_SpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
 
             Vector2 scale = new Vector2(Singleton<GraphicsManager>.Instance.m_Aspect, 1.0f);
             Sprite sprite = new Sprite();
@@ -121,11 +119,11 @@ namespace NGameSystems
 
             SpriteFont font = Singleton<AssetManager>.Instance.GetAsset<FontAsset, SpriteFont>("Verdana");
             int x = 50;
-            String pink = "Pink: " + m_PointMap[EColor.PINK].ToString();
+            String pink = "Pink: " + m_PointMap[EColor.EPink].ToString();
             Vector2 pinkpos = new Vector2(x, 50);
             m_SpriteBatch.DrawString(font, pink, pinkpos, Color.Black);
 
-            String yellow = "Yellow: " + m_PointMap[EColor.YELLOW].ToString();
+            String yellow = "Yellow: " + m_PointMap[EColor.EYellow].ToString();
             Vector2 yellowpos = new Vector2(x, 70);
             m_SpriteBatch.DrawString(font, yellow, yellowpos, Color.Black);
 
@@ -134,9 +132,9 @@ namespace NGameSystems
             // per white player.
             foreach(Player p in Singleton<DataManager>.Instance.Players)
             {
-                if (p.Color == EColor.WHITE)
+                if (p.Color == EColor.EWhite)
                 {
-                    String white = "White: " + m_PointMap[EColor.WHITE].ToString();
+                    String white = "White: " + m_PointMap[EColor.EWhite].ToString();
                     Vector2 whitepos = new Vector2(x, 90);
                     m_SpriteBatch.DrawString(font, white, whitepos, Color.Black);
                 }

@@ -32,7 +32,7 @@ namespace NGameSystems
 
         public override void Render( GameTime delta_time )
         {
-            m_SpriteBatch.Begin( SpriteBlendMode.AlphaBlend, SpriteSortMode.FrontToBack, SaveStateMode.None );
+            m_SpriteBatch.Begin( SpriteSortMode.FrontToBack, BlendState.AlphaBlend );
 
 
             Camera cam = Singleton< CameraManager >.Instance.ActiveCamera;

@@ -74,7 +74,7 @@ namespace NGameSystems
                 return;
             }
 
-            m_SpriteBatch.Begin( SpriteBlendMode.AlphaBlend, SpriteSortMode.FrontToBack, SaveStateMode.None );
+            m_SpriteBatch.Begin( SpriteSortMode.FrontToBack, BlendState.AlphaBlend );
 
             foreach( FlowerComponent fC in Singleton<DataManager>.Instance.GetFlowerComponents() )
             {
@@ -87,15 +87,15 @@ namespace NGameSystems
                     // A flower colour outside the three listed leaves this empty, and it is still
                     // passed to the asset lookup.
                     string texture = "";
-                    if( fC.Color == EColor.Pink )
+                    if( fC.Color == EColor.EPink )
                     {
                         texture = "RingPink";
                     }
-                    else if( fC.Color == EColor.Yellow )
+                    else if( fC.Color == EColor.EYellow )
                     {
                         texture = "RingYellow";
                     }
-                    else if( fC.Color == EColor.White )
+                    else if( fC.Color == EColor.EWhite )
                     {
                         texture = "RingWhite";
                     }

@@ -29,6 +29,8 @@ namespace NTestGame
             FlowerSystem fs = new FlowerSystem();
             this.GameSystems.Add(fs);
             this.RenderSystems.Add(fs);
+
+            this.GameSystems.Add(new CloudMoveSystem());
         }
         #region IGameSerializable Members
 

@@ -13,8 +13,8 @@ namespace NTestGame
         {
             Singleton<GameStateManager>.Instance.PushState( new StartupState() );
 
-            // Only the parameterless constructor sets the run state to Playing.
-            Singleton<DataManager>.Instance.RunState = DataManager.GameRunState.Playing;
+            // Only the parameterless constructor sets the run state to RunWithInput.
+            Singleton<DataManager>.Instance.RunState = DataManager.GameRunState.RunWithInput;
         }
 
         public TestGame( IntPtr window_handle )

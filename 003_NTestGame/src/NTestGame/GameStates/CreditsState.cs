@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using NGameBase.AssetUtilities;
 using Microsoft.Xna.Framework.Input;
 using NGameBase.Actors;
-using NGameBase.Cameras;
 using NGameBase;
 
 namespace NTestGame.GameStates
@@ -75,7 +74,7 @@ namespace NTestGame.GameStates
         float m_currh;
         public override void Draw(GameTime time)
         {
-            m_SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+            m_SpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
             m_SpriteBatch.Draw(m_Background, new Rectangle(0,0, 800, 600), null, Color.White, 0, new Vector2(0), SpriteEffects.None, 1f);
             m_SpriteBatch.Draw(m_CreditsLogo, new Vector2(50, 250), null, Color.White, 0, new Vector2(0), 0.3f, SpriteEffects.None, 0.5f);
 
@@ -100,8 +99,8 @@ namespace NTestGame.GameStates
         public override void Update(GameTime time)
         {
 
-            // Scrolls 75 pixels per second of real time; at 60 fps that is 1.25 pixels a frame.
-            m_currh -= (float)time.ElapsedRealTime.TotalSeconds * 75;
+            // Scrolls 75 pixels per second of game time; at 60 fps that is 1.25 pixels a frame.
+            m_currh -= (float)time.ElapsedGameTime.TotalSeconds * 75;
             // Wraps once the whole list has scrolled by; for 31 lines the limit is -31*50+150 =
             // -1400.
             if (m_currh < (-m_CreditsTexts.Count * 50 + 150))

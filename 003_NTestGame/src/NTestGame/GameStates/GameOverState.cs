@@ -21,15 +21,15 @@ namespace NTestGame.GameStates
 
             // Only pink, yellow and white get a texture; any other colour leaves m_WinTexture
             // null.
-            if (color == EColor.PINK)
+            if (color == EColor.EPink)
             {
                 m_WinTexture = Singleton<AssetManager>.Instance.GetAsset<Basic2DTexture, Texture2D>("PinkWins");
             }
-            else if (color == EColor.YELLOW)
+            else if (color == EColor.EYellow)
             {
                 m_WinTexture = Singleton<AssetManager>.Instance.GetAsset<Basic2DTexture, Texture2D>("YellowWins");
             }
-            else if (color == EColor.WHITE)
+            else if (color == EColor.EWhite)
             {
                 m_WinTexture = Singleton<AssetManager>.Instance.GetAsset<Basic2DTexture, Texture2D>("WhiteWins");
             }
@@ -43,7 +43,7 @@ namespace NTestGame.GameStates
 
         public override void Draw(GameTime time)
         {
-            m_SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+            m_SpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
 
             // The background stretches over the whole window whatever its size.
             Rectangle bg_rect = new Rectangle(0, 0, Singleton<GraphicsManager>.Instance.WindowWidth, Singleton<GraphicsManager>.Instance.WindowHeight);
@@ -75,7 +75,7 @@ namespace NTestGame.GameStates
         public override void Update(GameTime time)
         {
             if (Singleton<InputManager>.Instance.GetToggledState("MenuEscape") ||
-                Singleton<InputManager>.Instance.DoesPlayerPressButton(ESpecialGameButtons.Jump))
+                Singleton<InputManager>.Instance.DoesPlayerPressButton(ESpecialGameButtons.Ok))
             {
                 // All states are popped before the menu is pushed, so the finished game is not
                 // resumed under it.

@@ -9,7 +9,6 @@ using NGameBase.Managers;
 using NGameSystems;
 using NGameBase.AssetUtilities;
 using Microsoft.Xna.Framework.Graphics;
-using NGameBase.Physics.SAT;
 using Microsoft.Xna.Framework.Input;
 
 namespace NTestGame.GameStates
@@ -45,9 +44,9 @@ namespace NTestGame.GameStates
 
         public override void Update(GameTime time)
         {
-            // Nothing is stepped while the run state is still Starting, so the level check below
+            // Nothing is stepped while the run state is Paused, so the level check below
             // only applies once running.
-            if (Singleton<DataManager>.Instance.RunState == DataManager.GameRunState.Starting) return;
+            if (Singleton<DataManager>.Instance.RunState == DataManager.GameRunState.Paused) return;
 
             if (Singleton<DataManager>.Instance.Level == null) throw new Exception("No level loaded?!");
 

@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using NGameBase.AssetUtilities;
 using Microsoft.Xna.Framework.Content;
-using NGameBase.Cameras;
 
 namespace NTestGame.GameStates
 {
@@ -67,7 +66,7 @@ namespace NTestGame.GameStates
 		{
 			// BackToFront sorting makes the background at depth 1.0 draw behind text at depth 0.0,
 			// whatever order the calls are made in.
-			m_SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+			m_SpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
 
             Rectangle backgroundRectangle = new Rectangle(0, 
                                                           0, 

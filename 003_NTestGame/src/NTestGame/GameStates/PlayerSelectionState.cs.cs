@@ -69,7 +69,7 @@ namespace NTestGame.GameStates
             {
                 // The Contains check stops a controller that holds OK across frames from joining
                 // twice or creating a second player.
-                if( i.IsButtonPressed( ESpecialGameButtons.OK ) && !m_OKControllers.Contains( i ) )
+                if( i.IsButtonPressed( ESpecialGameButtons.Ok ) && !m_OKControllers.Contains( i ) )
                 {
                     m_OKControllers.Add( i );
                     // The colour is recorded before SwitchColor runs, so a player gets the team
@@ -82,7 +82,7 @@ namespace NTestGame.GameStates
 
                     SwitchColor();
                 }
-                else if( i.IsButtonPressed( ESpecialGameButtons.Aborted ) )
+                else if( i.IsButtonPressed( ESpecialGameButtons.Abort ) )
                 {
                     // Counts every controller pressing Aborted this frame, whether or not it has
                     // joined.
@@ -116,21 +116,21 @@ namespace NTestGame.GameStates
         /// </summary>
         private void SwitchColor()
         {
-            if( m_CurrentColor == EColor.Pink )
+            if( m_CurrentColor == EColor.EPink )
             {
-                m_CurrentColor = EColor.Yellow;
+                m_CurrentColor = EColor.EYellow;
             }
-            else if( m_CurrentColor == EColor.Yellow && ExistsWhiteFlower() )
+            else if( m_CurrentColor == EColor.EYellow && ExistsWhiteFlower() )
             {
-                m_CurrentColor = EColor.White;
+                m_CurrentColor = EColor.EWhite;
             }
-            else if( m_CurrentColor == EColor.Yellow && !ExistsWhiteFlower() )
+            else if( m_CurrentColor == EColor.EYellow && !ExistsWhiteFlower() )
             {
-                m_CurrentColor = EColor.Pink;
+                m_CurrentColor = EColor.EPink;
             }
-            else if( m_CurrentColor == EColor.White )
+            else if( m_CurrentColor == EColor.EWhite )
             {
-                m_CurrentColor = EColor.Pink;
+                m_CurrentColor = EColor.EPink;
             }
         }
 
@@ -141,7 +141,7 @@ namespace NTestGame.GameStates
         {
             foreach( FlowerComponent fc in Singleton<DataManager>.Instance.GetFlowerComponents() )
             {
-                if( fc.Color == EColor.White )
+                if( fc.Color == EColor.EWhite )
                 {
                     return true;
                 }
@@ -162,11 +162,11 @@ namespace NTestGame.GameStates
 
             // Any colour other than Yellow or White is shown as Pink.
             string colorS = "Pink";
-            if( m_CurrentColor == EColor.Yellow )
+            if( m_CurrentColor == EColor.EYellow )
             {
                 colorS = "Yellow";
             }
-            else if( m_CurrentColor == EColor.White )
+            else if( m_CurrentColor == EColor.EWhite )
             {
                 colorS = "White";
             }
@@ -193,7 +193,7 @@ namespace NTestGame.GameStates
                 int screenY = (int)Singleton<CameraManager>.Instance.ActiveCamera.TransformWorldToScreen(pos).Y;
 
                 float angle = 0.0f;
-                if( controller.IsButtonPressed( ESpecialGameButtons.Aborted ) )
+                if( controller.IsButtonPressed( ESpecialGameButtons.Abort ) )
                 {
                     // The angle is passed to SpriteBatch in radians, so 45 is not a 45 degree
                     // tilt; the icon only turns while Aborted is held.

@@ -5,10 +5,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using NGameBase;
 using NGameBase.Actors;
-using NGameBase.Cameras;
 using NGameBase.Managers;
-using NGameBase.Network;
-using TestGame.GameLogic;
 using NGameBase.AssetUtilities;
 
 namespace NTestGame.GameStates
@@ -49,9 +46,9 @@ namespace NTestGame.GameStates
         }	
 		override public void Update(GameTime time)
 		{
-            // Nothing happens while the game run is stopped, including the camera and the text
+            // Nothing happens while the game run is paused, including the camera and the text
             // box.
-            if (Singleton<DataManager>.Instance.RunState == DataManager.GameRunState.Stopped)
+            if (Singleton<DataManager>.Instance.RunState == DataManager.GameRunState.Paused)
             {
                 return;
             }
