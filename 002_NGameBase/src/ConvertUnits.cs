@@ -7,9 +7,9 @@ namespace NGameBase
     /// </summary>
     public static class ConvertUnits
     {
-        // 100 pixels make a metre: a 96 px bee is about a metre, and the 20 m/s speed cap is
-        // 2000 px/s.
-        private const float kPixelsPerMeter = 100.0f;
+        // 50 pixels make a metre: a 96 px bee is about two metres, the 20 m/s speed cap is
+        // 1000 px/s and the probe 600 px below a bee reaches 12 m down.
+        private const float kPixelsPerMeter = 50.0f;
 
         public static float ToMeters(float pixels)
         {
