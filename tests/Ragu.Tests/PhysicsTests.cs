@@ -72,7 +72,7 @@ namespace Ragu.Tests
         /// <summary>
         /// Meadow with one pink keyboard player (W/A/S/D), as the join screen leaves it.
         /// </summary>
-        private static Actor PinkBee(MainGameState game)
+        private static Actor PinkBee()
         {
             Player player = new Player(Singleton<InputManager>.Instance.Controllers[4], EColor.EPink);
             Singleton<DataManager>.Instance.Players.Add(player);
@@ -85,7 +85,7 @@ namespace Ragu.Tests
             TheGame.Run(() =>
             {
                 MainGameState game = TheGame.Load("Game/Meadow.level");
-                Actor bee = PinkBee(game);
+                Actor bee = PinkBee();
                 float x = bee.Position.X;
                 TheGame.Hold(Keys.D);
                 TheGame.Step(game, 60);
@@ -102,7 +102,7 @@ namespace Ragu.Tests
             TheGame.Run(() =>
             {
                 MainGameState game = TheGame.Load("Game/Meadow.level");
-                Actor bee = PinkBee(game);
+                Actor bee = PinkBee();
                 Actor cloud = TheGame.Named("Cloud1");
                 Actor flower = TheGame.Named("PinkPlant");
                 float before = (cloud.Position - flower.Position).Length();
@@ -118,7 +118,7 @@ namespace Ragu.Tests
             TheGame.Run(() =>
             {
                 MainGameState game = TheGame.Load("Game/Meadow.level");
-                Actor bee = PinkBee(game);
+                Actor bee = PinkBee();
                 Actor cloud = TheGame.Named("Cloud2");
                 float y = cloud.Position.Y;
                 bee.Transform = Matrix.CreateTranslation(cloud.Position + new Vector3(0, 600, 0));
