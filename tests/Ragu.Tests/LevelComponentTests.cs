@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using NGameBase;
@@ -129,14 +130,14 @@ namespace Ragu.Tests
         {
             TheGame.Run(() =>
             {
-                MainGameState game = TheGame.LoadActors(Creature("Snail", -1000, "SnailController"), Creature("Elephant", 1000, "ElephantController"));
-                Singleton<DataManager>.Instance.Players.Add(new Player(Singleton<InputManager>.Instance.Controllers[4], EColor.EYellow));
-                Singleton<DataManager>.Instance.Players.Add(new Player(Singleton<InputManager>.Instance.Controllers[5], EColor.EPink));
-                TheGame.Hold(Keys.D, Keys.Left);
-                TheGame.Step(game, 30);
-                TheGame.Hold();
-                Assert.True(TheGame.Named("Snail").Position.X > -1000 + 20);
-                Assert.True(TheGame.Named("Elephant").Position.X < 1000 - 20);
+                TheGame.ToMenu();
+                TheGame.Field<List<string>>(TheGame.Top, "m_LevelNames")[0] = Path.GetRelativePath("Game", TheGame.LevelFile(
+                    TheGame.Actor("WhitePlant", 0, 0, TheGame.Component("FlowerComponent", "<Color>EWhite</Color>")),
+                    Creature("Snail", -1000, "SnailController"), Creature("Elephant", 1000, "ElephantController")));
+                TheGame.Press(Keys.Enter, Keys.LeftShift, Keys.RightShift);
+                TheGame.Hold(Keys.LeftControl, Keys.RightControl, Keys.A, Keys.Right);
+                TheGame.Frames(30);
+                Assert.True(TheGame.Named("Snail").Position.X > -980 && TheGame.Named("Elephant").Position.X < 980);
             });
         }
 

@@ -106,14 +106,17 @@ namespace Ragu.Tests
         }
 
         /// <summary>
-        /// Presses and releases a key over a frame each, so a toggled control fires once.
+        /// Presses and releases each key in turn over a frame each, so a toggled control fires once.
         /// </summary>
-        public static void Press(Keys key)
+        public static void Press(params Keys[] keys)
         {
-            Hold(key);
-            Frames(1);
-            Hold();
-            Frames(1);
+            foreach (Keys key in keys)
+            {
+                Hold(key);
+                Frames(1);
+                Hold();
+                Frames(1);
+            }
         }
 
         public static GameState Top
@@ -151,10 +154,15 @@ namespace Ragu.Tests
         /// </summary>
         public static NTestGame.GameStates.MainGameState LoadActors(params string[] actors)
         {
+            return Load(LevelFile(actors));
+        }
+
+        public static string LevelFile(params string[] actors)
+        {
             string file = System.IO.Path.GetTempFileName();
             System.IO.File.WriteAllText(file, "<Level xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"><Name>Test</Name><Actors>"
                 + string.Concat(actors) + "</Actors></Level>");
-            return Load(file);
+            return file;
         }
 
         /// <summary>

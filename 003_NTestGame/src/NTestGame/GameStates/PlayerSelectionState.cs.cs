@@ -178,6 +178,13 @@ namespace NTestGame.GameStates
             //Display controllers (players)
             foreach (Player p in Singleton<DataManager>.Instance.Players) {
 
+                // A player whose team has no flower has no bee to put an icon on; Player.Update
+                // hands it the level's controller once this screen closes.
+                if( p.CurrentControllerComponent == null )
+                {
+                    continue;
+                }
+
                 IController controller = p.Controller;
 
                 string textureName = controller.GetIconName();
