@@ -34,9 +34,17 @@ namespace NGameBase
                     int j = 0;
                     if (listType != null && enumerable != null)
                     {
-                        // This writes into the list already copied above, in place. Items that
-                        // cannot be cloned stay shared references.
+                        // A list that is not cloneable itself was copied by reference above, so
+                        // the clone gets a list of its own first. Items that cannot be cloned stay
+                        // shared references.
                         IList list = ((IList)objFields[i].GetValue(objClone));
+                        if (list == enumerable)
+                        {
+                            list = (IList)Activator.CreateInstance(list.GetType());
+                            foreach (object objItem in enumerable)
+                                list.Add(objItem);
+                            objFields[i].SetValue(objClone, list);
+                        }
                         foreach (object objItem in enumerable)
                         {
                             typeOfIFace = objItem.GetType().GetInterface("ICloneable", true);
@@ -51,16 +59,21 @@ namespace NGameBase
                     else if (dictionaryType != null && enumerable != null)
                     {
                         IDictionary dic = ((IDictionary)objFields[i].GetValue(objClone));
+                        if (dic == enumerable)
+                        {
+                            dic = (IDictionary)Activator.CreateInstance(dic.GetType());
+                            foreach (DictionaryEntry item in (IDictionary)enumerable)
+                                dic[item.Key] = item.Value;
+                            objFields[i].SetValue(objClone, dic);
+                        }
                         j = 0;
-                        foreach (DictionaryEntry item in enumerable)
+                        foreach (DictionaryEntry item in (IDictionary)enumerable)
                         {
                             typeOfIFace = item.Value.GetType().GetInterface("ICloneable", true);
                             if (typeOfIFace != null)
                             {
                                 ICloneable cloneableItem = ((ICloneable)item.Value);
-                                // Replaces the values with clones but keeps the keys. Changing the
-                                // dictionary while enumerating can throw when it is the same
-                                // instance as the source.
+                                // Replaces the clone's values with clones but keeps the keys.
                                 dic[item.Key] = cloneableItem.Clone();
                             }
                             j++;

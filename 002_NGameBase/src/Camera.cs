@@ -96,7 +96,7 @@ namespace NGameBase
 			// SecondAbility.
 			if (Singleton<DataManager>.Instance.ControllerComponents.Count == 0 || PlayerWantsToSeeFlowers())
 			{
-				foreach (FlowerComponent flower in Singleton<DataManager>.Instance.ActorComponents[typeof(FlowerComponent)])
+				foreach (FlowerComponent flower in Singleton<DataManager>.Instance.GetFlowerComponents())
 				{
 					++num;
 					vector2.X = System.Math.Min(vector2.X, flower.Owner.BoundingBox.Min.X + flower.Owner.Position.X);
@@ -118,6 +118,10 @@ namespace NGameBase
 					}
 				}
 			}
+
+			// With nothing counted and no target there is no box to frame, so center and zoom stay.
+			if (num == 0 && !IsTargetting)
+				return;
 
 			{
 				// Fraction of the remaining distance the center moves per frame: 1 snaps, 0.05

@@ -38,8 +38,8 @@ namespace NGameBase
             }
 
             // The first node is the top of the stack, since PushState adds at the front. States
-            // below a blocking state get no update.
-            foreach(GameState state in ActiveGameStates)
+            // below a blocking state get no update. A copy is walked, so a state may push or pop.
+            foreach(GameState state in ActiveGameStates.ToList())
             {
                 state.Update(gameTime);
                 if (state.BlocksUpdate)

@@ -74,6 +74,11 @@ namespace Ragu.Tests
                 Vector2 screen = camera.TransformWorldToScreen(new Vector2(flower.GetCenter().X + 20, flower.GetCenter().Y));
                 Assert.Same(flower, Singleton<DataManager>.Instance.FindClosestActor(camera.TransformScreenToWorld(screen)));
                 Assert.Null(Singleton<DataManager>.Instance.FindClosestActor(new Vector2(5000000, 0)));
+
+                // With nothing to frame the camera keeps its view, and picking still works.
+                TheGame.LoadActors(TheGame.Actor("Rock", 0, 0));
+                camera.Update();
+                Assert.Same(TheGame.Named("Rock"), Singleton<DataManager>.Instance.FindClosestActor(camera.TransformScreenToWorld(screen)));
             });
         }
 
@@ -88,6 +93,7 @@ namespace Ragu.Tests
                 Assert.DoesNotContain("ControllerComponent", creators);
                 Assert.IsType<SpawnComponent>(Factory<ActorComponent>.Instance.Create("SpawnComponent"));
                 Assert.Contains("Cloud1", Singleton<AssetManager>.Instance.GetAssets<NGameBase.AssetUtilities.Basic2DTexture>());
+                Assert.EndsWith("Polygons/", Singleton<AssetManager>.Instance.GetAssetFolder<NGameBase.AssetUtilities.PolygonAsset>(false));
             });
         }
     }

@@ -148,13 +148,16 @@ namespace Ragu.Tests
             {
                 string mapping = "<ActionReactionMapping><Item><Key><Action>Jump</Action></Key><Value><Action>Flatten</Action></Value></Item></ActionReactionMapping>";
                 MainGameState game = TheGame.LoadActors(
-                    TheGame.Actor("Frog", 0, 0, TheGame.Component("SmartComponent", "<ActionReactionMapping /><ActionDistance>300</ActionDistance>")),
+                    TheGame.Actor("Frog", 0, 0, TheGame.Component("SmartComponent", mapping.Replace("Jump", "Shake") + "<ActionDistance>300</ActionDistance>")),
                     TheGame.Actor("Fly", 100, 0, TheGame.Component("SmartComponent", mapping + "<ActionDistance>300</ActionDistance>")),
                     TheGame.Actor("Stone", 900, 0, TheGame.Component("SmartComponent", mapping + "<ActionDistance>300</ActionDistance>")));
+                EventRecorder frog = new EventRecorder();
                 EventRecorder fly = new EventRecorder();
                 EventRecorder stone = new EventRecorder();
+                TheGame.Named("Frog").AddComponent(frog);
                 TheGame.Named("Fly").AddComponent(fly);
                 TheGame.Named("Stone").AddComponent(stone);
+                Singleton<DataManager>.Instance.AddActorComponent(frog);
                 Singleton<DataManager>.Instance.AddActorComponent(fly);
                 Singleton<DataManager>.Instance.AddActorComponent(stone);
                 TheGame.Step(game, 1);
@@ -164,6 +167,10 @@ namespace Ragu.Tests
                 Assert.Equal(NGameBase.Actors.Action.Flatten, reaction.Data);
                 Assert.Same(TheGame.Named("Frog"), reaction.Sender);
                 Assert.DoesNotContain(stone.Events, e => e.Name == "DoAction");
+
+                // The frog updates first, yet its offer still reaches the fly.
+                TheGame.Named("Fly").HandleLocalEvent(new GameEvent("DoAction", this, NGameBase.Actors.Action.Shake), false);
+                Assert.Contains(frog.Events, e => e.Name == "DoAction" && NGameBase.Actors.Action.Flatten.Equals(e.Data));
             });
         }
     }

@@ -33,16 +33,36 @@ namespace Ragu.Tests
         }
 
         [Fact]
+        public void Bodies_StoredVelocityReachesTheBodyAndAComponentWithoutABodyStepsAndSaves()
+        {
+            TheGame.Run(() =>
+            {
+                MainGameState game = TheGame.LoadActors(
+                    Body("Arrow", 0, 0, "<IgnoreGravity>true</IgnoreGravity><Velocity><X>100</X><Y>0</Y></Velocity>"),
+                    TheGame.Actor("Marker", 0, 500, TheGame.Component("Physics2DComponent", "<Mass>1</Mass>")));
+                Assert.Equal(new Vector2(100, 0), TheGame.Part<Physics2DComponent>(TheGame.Named("Arrow")).Velocity);
+                TheGame.Step(game, 2);
+                Singleton<SerializingManager>.Instance.SaveToFile(Singleton<DataManager>.Instance.Level, System.IO.Path.GetTempFileName());
+            });
+        }
+
+        [Fact]
         public void Groups_BodiesSharingANonZeroGroupPassThroughEachOther()
         {
             TheGame.Run(() =>
             {
                 MainGameState game = TheGame.LoadActors(
                     Body("Shelf", 0, -200, "<Stuck>true</Stuck><CollisionGroup>2</CollisionGroup>"),
-                    Body("Ghost", 0, 0, "<CollisionGroup>2</CollisionGroup>"));
+                    Body("Ghost", 0, 0, "<CollisionGroup>2</CollisionGroup>"),
+                    Body("Left", -1000, 0, "<IgnoreGravity>true</IgnoreGravity>").Replace("Cloud1</Poly", "Bee_Animation</Poly"),
+                    Body("Right", -770, 0, "<IgnoreGravity>true</IgnoreGravity>").Replace("Cloud1</Poly", "Bee_Animation</Poly"));
                 TheGame.Step(game, 60);
                 Assert.True(TheGame.Named("Ghost").Position.Y < -300);
                 Assert.False(TheGame.Named("Ghost").TouchedGroundLastFrame);
+
+                // Group 0 bodies touching side by side push apart, and a side contact is no ground.
+                Assert.True(TheGame.Named("Right").Position.X > -769);
+                Assert.False(TheGame.Named("Left").TouchedGroundLastFrame || TheGame.Named("Right").TouchedGroundLastFrame);
             });
         }
 
@@ -127,6 +147,7 @@ namespace Ragu.Tests
                 TheGame.Hold();
                 TheGame.Step(game, 20, t);
                 Assert.True(cloud.Position.Y > y + 100);
+                TheGame.Part<BeeController>(bee).RenderLine(new Vector2(bee.Position.X, bee.Position.Y), new Vector2(cloud.Position.X, cloud.Position.Y), Color.Black);
             });
         }
 

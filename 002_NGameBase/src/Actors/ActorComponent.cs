@@ -68,14 +68,13 @@ namespace NGameBase.Actors
         }
 
         /// <summary>
-        /// Names are compared by hash code, so two different names with equal hashes also match.
         /// Deactivation is checked first, so it wins when both events share a name.
         /// </summary>
         public virtual void HandleEvent(GameEvent ev)
         {
-            if (m_DeactivationEvent != null && ev.Name.GetHashCode() == m_DeactivationEvent.GetHashCode())
+            if (m_DeactivationEvent != null && ev.Name == m_DeactivationEvent)
                 Enabled = false;
-            else if (m_ActivationEvent != null && ev.Name.GetHashCode() == m_ActivationEvent.GetHashCode())
+            else if (m_ActivationEvent != null && ev.Name == m_ActivationEvent)
                 Enabled = true;
         }
 

@@ -176,6 +176,14 @@ namespace NGameBase.Actors
             Vector2 screen_point1 = Singleton<CameraManager>.Instance.ActiveCamera.TransformWorldToScreen(vertex1);
             Vector2 screen_point2 = Singleton<CameraManager>.Instance.ActiveCamera.TransformWorldToScreen(vertex2);
 
+            // The line list, its buffer and the effect are made on the first call
+            if (m_VertexBuffer == null)
+            {
+                m_LineList = new VertexPositionColor[num_lines * 2];
+                m_VertexBuffer = new VertexBuffer(Singleton<GraphicsManager>.Instance.Device, typeof(VertexPositionColor), m_LineList.Length, BufferUsage.WriteOnly);
+                basicEffect = new BasicEffect(Singleton<GraphicsManager>.Instance.Device);
+            }
+
             // Fill in the two end points of the line
             int i = 0;
             // Only the first two entries are rewritten, but the draw call below uses

@@ -60,15 +60,14 @@ namespace NGameBase.Actors
             {
                 return m_Filename;
             }
-            // The box only ever grows, since it is merged from whatever earlier values it holds.
-            // Loading a second model keeps the old extent, and the first load starts from a zero
-            // box, so the result always contains the origin.
+            // The box starts empty for each model, so it holds only that model's meshes.
             set
             {
                 m_Filename = value;
                 // Bounds come from each mesh's bounding sphere, so the box can be larger than the
                 // actual geometry.
                 m_Model = AssetManager.Instance.GetAsset<ModelAsset, Model>(m_Filename);
+                m_BB = new BoundingBox(new Vector3(float.MaxValue), new Vector3(float.MinValue));
                 foreach (var part in m_Model.Meshes)
                 {
                     m_BB.Min.X = Math.Min(m_BB.Min.X, part.BoundingSphere.Center.X - part.BoundingSphere.Radius);

@@ -118,6 +118,8 @@ namespace NGameBase.Actors
             m_RigidBody.MomentOfInertia = 10.0f;
             m_RigidBody.IgnoreGravity = m_IgnoreGravity;
             m_RigidBody.CollisionGroup = m_CollisionGroup;
+            m_RigidBody.LinearVelocity = m_Velocity;
+            m_RigidBody.Orientation = m_Orientation;
 
             // The tag links the body back to this component so collision handlers can find it.
             m_RigidBody.Tag = this;
@@ -141,11 +143,16 @@ namespace NGameBase.Actors
 
         #region update methods
         /// <summary>
-        /// Assumes a body already exists; with no polygon set, m_RigidBody is null here.
+        /// Does nothing until a body exists; with no polygon set, m_RigidBody is null here.
         /// </summary>
         public override void Update(GameTime gametime)
         {
             base.Update(gametime);
+
+            if (m_RigidBody == null)
+            {
+                return;
+            }
 
             // Set while writing the owner's transform, so OwnerUpdated does not push that same
             // transform back into the body.
@@ -199,10 +206,13 @@ namespace NGameBase.Actors
             if (Owner.Name.Contains("Cloud"))
             {
                 // A new Random is created each frame; the jitter gives a unit-length push of 5
-                // plus a small constant force of 0.3 in Y.
+                // (none when both draws are zero) plus a small constant force of 0.3 in Y.
                 Random r = new Random();
                 Vector2 dir = new Vector2(r.Next(-100, 100), r.Next(-100, 100));
-                dir.Normalize();
+                if (dir != Vector2.Zero)
+                {
+                    dir.Normalize();
+                }
                 m_RigidBody.ApplyForce(dir * 5);
                 m_RigidBody.ApplyTorque(dir.X * 10);
                 m_RigidBody.ApplyForce(new Vector2(0, 0.3f));
@@ -263,7 +273,7 @@ namespace NGameBase.Actors
             {
                 Owner.TouchedGroundLastFrame = true;
             }
-            else if (e.Body1 == m_RigidBody && contact.Normal.Y < 0.5)
+            else if (e.Body1 == m_RigidBody && contact.Normal.Y < -0.5)
             {
                 Owner.TouchedGroundLastFrame = true;
             }
@@ -408,7 +418,7 @@ namespace NGameBase.Actors
         {
             get
             {
-                Matrix mat = ConvertUnits.ToPixels(m_RigidBody.BodyMatrix);
+                Matrix mat = ConvertUnits.ToPixels(m_RigidBody == null ? Matrix.CreateRotationZ(m_Orientation) * Matrix.CreateTranslation(new Vector3(m_Position, 0)) : m_RigidBody.BodyMatrix);
                 return mat;
             }
             set
@@ -432,7 +442,7 @@ namespace NGameBase.Actors
         {
             get
             {
-                return ConvertUnits.ToPixels(m_RigidBody.LinearVelocity);
+                return ConvertUnits.ToPixels(m_RigidBody == null ? m_Velocity : m_RigidBody.LinearVelocity);
             }
             set
             {

@@ -12,8 +12,8 @@ namespace NGameBase.Actors
     public class SmartComponent : ActorComponent
     {
         /// <summary>
-        /// Mappings offered by other actors this frame, keyed by the offering actor; emptied at the
-        /// end of every Update.
+        /// Mappings offered by other actors, keyed by the offering actor; each offer is withdrawn
+        /// at the start of its actor's next Update.
         /// </summary>
         private Dictionary<Actor, IDictionary<Action, Action>> _otherActorsActionReactionMappings = new Dictionary<Actor, IDictionary<Action, Action>>();
 
@@ -97,6 +97,17 @@ namespace NGameBase.Actors
         /// </summary>
         public override void Update(Microsoft.Xna.Framework.GameTime gametime)
         {
+            // Offers made last frame are withdrawn first, so an actor that moves out of range
+            // loses its permission.
+            foreach (var actor in DataManager.Instance.Level.Actors)
+            {
+                SmartComponent smartComp = (SmartComponent)actor.Components.Find(c => c.GetType() == typeof(SmartComponent));
+                if (smartComp != null)
+                {
+                    smartComp._otherActorsActionReactionMappings.Remove(Owner);
+                }
+            }
+
             //find close actors which have a SmartComponent
             foreach (var actor in DataManager.Instance.Level.Actors)
             {
@@ -119,9 +130,6 @@ namespace NGameBase.Actors
 					}
                 }
             }
-            // Offers received are kept for one frame only, so an actor that moves out of range
-            // loses its permission.
-            _otherActorsActionReactionMappings.Clear();
         }
     }
 }

@@ -139,7 +139,7 @@ namespace NGameBase.Managers
 			String folder_name = "";
 			if (!compiled)
 			{
-				folder_name += ""; 
+				folder_name += "./";
 				if (Path.GetFullPath(folder_name).Contains("Ragu"))
 				{
 					folder_name = "../" + folder_name;

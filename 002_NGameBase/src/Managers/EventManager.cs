@@ -132,9 +132,9 @@ namespace NGameBase.Managers
         {
             if (m_EventListeners.ContainsKey(gameevent.Name))
             {
-                // A listener that registers or unregisters for this same name during HandleEvent
-                // changes the list mid-loop and throws.
-                foreach (IEventListener listener in m_EventListeners[gameevent.Name])
+                // A copy is walked, so a listener may register or unregister for this same name
+                // during HandleEvent.
+                foreach (IEventListener listener in m_EventListeners[gameevent.Name].ToList())
                 {
                     listener.HandleEvent(gameevent);
                 }
@@ -169,8 +169,8 @@ namespace NGameBase.Managers
         {
             List<TimedEvent> sentevents= new List<TimedEvent>();
             // Due events are gathered first and removed after, because removing during a
-            // LinkedList foreach would throw.
-            foreach (TimedEvent tev in m_TimedEvents)
+            // LinkedList foreach would throw; a copy is walked, so a handler may register more.
+            foreach (TimedEvent tev in m_TimedEvents.ToList())
             {
                 // Strictly before: an event due exactly now waits one more frame.
                 if (tev.Time < time.TotalGameTime)

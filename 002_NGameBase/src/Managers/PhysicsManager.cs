@@ -19,9 +19,8 @@ namespace NGameBase.Managers
 
 		public void Update(GameTime gametime)
 		{
-			// Uses only the milliseconds part of the elapsed time; a 16 ms frame steps 0.016 s,
-			// and a 1.2 s frame steps 0.2 s.
-			m_PhysicsSimulator.Update((((float)gametime.ElapsedGameTime.Milliseconds) * 0.001f));
+			// Steps the whole elapsed time; a 16 ms frame steps 0.016 s.
+			m_PhysicsSimulator.Update((float)gametime.ElapsedGameTime.TotalSeconds);
 		}
 
 		public PhysicsSimulator PhysicsSimulator

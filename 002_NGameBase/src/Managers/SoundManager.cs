@@ -46,7 +46,11 @@ namespace NGameBase.Managers
                if (m_Music == null || !m_Music.IsPlaying)
                {
                    // A new name only takes over after the playing cue has finished; it does not
-                   // cut it off.
+                   // cut it off. The finished cue is released first.
+                   if (m_Music != null)
+                   {
+                       m_Music.Dispose();
+                   }
                    m_Music = m_MusicSoundBank.GetCue(m_QueudMusic);
                    m_Music.Play();                   
                }
