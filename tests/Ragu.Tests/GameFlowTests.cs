@@ -240,6 +240,12 @@ namespace Ragu.Tests
                 TheGame.Press(Keys.LeftShift);
                 Assert.IsType<MenuState>(TheGame.Top);
                 Assert.Equal(1, TheGame.StateCount);
+
+                // From the menu opened over a game, the game does not stay below the tutorial.
+                StartWithOnePlayer();
+                TheGame.Press(Keys.Escape, Keys.Down, Keys.Down, Keys.Enter);
+                Assert.IsType<TutorialState>(TheGame.Top);
+                Assert.Equal(2, TheGame.StateCount);
             });
         }
 

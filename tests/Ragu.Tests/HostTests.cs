@@ -41,12 +41,15 @@ namespace Ragu.Tests
         {
             TheGame.Run(() =>
             {
+                Singleton<DataManager>.Instance.Players.Add(new Player(Singleton<InputManager>.Instance.Controllers[4], EColor.EPink));
+                int players = Singleton<DataManager>.Instance.Players.Count;
                 TheGame.Load("Game/Garden.level");
                 LevelBase level = Singleton<DataManager>.Instance.Level;
                 string file = Path.GetTempFileName();
                 Singleton<SerializingManager>.Instance.SaveToFile(level, file);
 
                 Level copy = Singleton<SerializingManager>.Instance.LoadFromFile<Level>(file);
+                Assert.Equal(players, Singleton<DataManager>.Instance.Players.Count);
                 Assert.Equal(level.Actors.Count, copy.Actors.Count);
                 for (int i = 0; i < level.Actors.Count; i++)
                 {

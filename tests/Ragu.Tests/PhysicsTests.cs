@@ -94,6 +94,7 @@ namespace Ragu.Tests
         /// </summary>
         private static Actor PinkBee()
         {
+            Singleton<DataManager>.Instance.Players.Clear();
             Player player = new Player(Singleton<InputManager>.Instance.Controllers[4], EColor.EPink);
             Singleton<DataManager>.Instance.Players.Add(player);
             return player.CurrentControllerComponent.Owner;

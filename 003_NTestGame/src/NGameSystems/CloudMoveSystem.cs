@@ -50,6 +50,7 @@ namespace NGameSystems
 
         public override bool ShutDown()
         {
+            Singleton<EventManager>.Instance.UnregisterListener("globalcollision", this);
             return true;
         }
 

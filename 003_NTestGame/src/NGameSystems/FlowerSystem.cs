@@ -57,6 +57,8 @@ namespace NGameSystems
 
         public override Boolean ShutDown()
         {
+            Singleton<EventManager>.Instance.UnregisterListener("FlowerScore", this);
+            m_SpriteBatch.Dispose();
             return true;
         }
 

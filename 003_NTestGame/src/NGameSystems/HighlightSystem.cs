@@ -41,6 +41,7 @@ namespace NGameSystems
 
         public override bool ShutDown()
         {
+            m_SpriteBatch.Dispose();
             return true;
         }
 

@@ -15,9 +15,6 @@ namespace NTestGame
     {
         public Level()
         {
-            // Creating a level clears the shared player list, so players from an earlier level do
-            // not carry over.
-            Singleton<DataManager>.Instance.Players.Clear();
             this.RenderSystems.Add(new GraphicsSystem());
             
             // The highlight and flower systems are both updated and rendered, so each instance

@@ -114,7 +114,7 @@ namespace NTestGame.GameStates
                         Singleton<InputManager>.Instance.GetToggledState("MenuEscape"))
             {
                 Singleton<GameStateManager>.Instance.PopState();
-
+                m_SpriteBatch.Dispose();
             }
         }
     }

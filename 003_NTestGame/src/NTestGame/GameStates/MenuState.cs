@@ -180,9 +180,9 @@ namespace NTestGame.GameStates
                         break;
                     case "Tutorial":
                         {
-                            // Only this menu is popped. The tutorial game and its overlay are then
-                            // pushed onto whatever states remain below it.
-                            Singleton<GameStateManager>.Instance.PopState();
+                            // Every state is popped, so a game the menu was opened over does not
+                            // stay below the tutorial game and its overlay.
+                            Singleton<GameStateManager>.Instance.PopAllStates();
                             string levelString = m_GamePath + "Tutorial.level";
                             Singleton<GameStateManager>.Instance.PushState(new MainGameState(levelString));
                             // TutorialState is pushed after MainGameState so it sits on top. It

@@ -40,6 +40,9 @@ namespace NTestGame.GameStates
             m_AbortedControllers = new List< IController >();
 
             m_Controllers = new Dictionary< IController, EColor >();
+            // Each round starts with nobody joined, so players from an earlier round do not carry
+            // over.
+            Singleton< DataManager >.Instance.Players.Clear();
             m_BgTexture = Singleton< AssetManager >.Instance.GetAsset< Basic2DTexture, Texture2D >( "GameOverBackground" );
 
             // The actor exists before the first Update, which writes its transform whenever the
@@ -82,10 +85,9 @@ namespace NTestGame.GameStates
 
                     SwitchColor();
                 }
-                else if( i.IsButtonPressed( ESpecialGameButtons.Abort ) )
+                else if( i.IsButtonPressed( ESpecialGameButtons.Abort ) && m_OKControllers.Contains( i ) )
                 {
-                    // Counts every controller pressing Aborted this frame, whether or not it has
-                    // joined.
+                    // Counts the joined controllers pressing Aborted this frame.
                     ++aborted;
                 }
             }

@@ -156,10 +156,11 @@ namespace NTestGame.GameStates
 
                 if (PlayerPressesOK() == true)
                 {
-                    // Camera targeting is released and the tutorial actor removed before the stack
-                    // is reset to a fresh menu.
+                    // Camera targeting is released, the tutorial actor removed and the sprite batch
+                    // released before the stack is reset to a fresh menu.
                     Singleton<CameraManager>.Instance.ActiveCamera.IsTargetting = false;
                     Singleton<DataManager>.Instance.Level.RemoveActor(m_Actor.Actor);
+                    m_SpriteBatch.Dispose();
                     Singleton<GameStateManager>.Instance.PopAllStates();
                     Singleton<GameStateManager>.Instance.PushState(new MenuState());
                     return;
