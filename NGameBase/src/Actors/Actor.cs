@@ -95,7 +95,7 @@ namespace NGameBase.Actors
             get
             {
                 Matrix mat = Transform;
-                return -(float)Math.Atan2(mat.Right.Y, Transform.Right.X);
+                return -(float)Math.Atan2(mat.Right.Y, mat.Right.X);
             }
             set
             {

@@ -342,13 +342,13 @@ namespace NGameBase.Actors
         {
             get
             {
-                return m_UpdateInterval / 10000;
+                return m_UpdateInterval / TimeSpan.TicksPerMillisecond;
             }
             set
             {
                 // Stored in ticks, where 1 ms is 10,000 ticks. Values below 1 ms become 1 ms, so
                 // the interval is never zero or negative.
-                m_UpdateInterval = Math.Max(value, 1) * 10000;
+                m_UpdateInterval = Math.Max(value, 1) * TimeSpan.TicksPerMillisecond;
             }
         }
         /// <summary>

@@ -91,7 +91,7 @@ namespace NGameBase.Actors
         {
             switch (ability)
             {
-                case (SpecialAbility.ENone):
+                case SpecialAbility.ENone:
                     break;
             }
         }

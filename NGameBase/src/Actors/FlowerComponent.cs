@@ -98,8 +98,8 @@ namespace NGameBase.Actors
         private void UpdateScale()
         {
             // GetOwnerGraphics can return null, and then this line throws.
-            Graphics2DComponent c = GetOwnerGraphics();
-            c.Scale = 1 + GetDistToNextSize();
+            Graphics2DComponent gfx = GetOwnerGraphics();
+            gfx.Scale = 1 + GetDistToNextSize();
         }
 
         /// <summary>
@@ -118,8 +118,7 @@ namespace NGameBase.Actors
             }
             // Growth at or past 36 lands here. E.g. growth 12 at size 3 gives (12-9)/(16-9), about
             // 0.43.
-            float dist01 = (float)(m_Growth - this_size_start) / (float)(next_size_start - this_size_start);
-            return dist01;
+            return (float)(m_Growth - this_size_start) / (next_size_start - this_size_start);
         }
 
         /// <summary>

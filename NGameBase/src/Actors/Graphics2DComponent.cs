@@ -152,12 +152,12 @@ namespace NGameBase.Actors
         /// </summary>
         public override BoundingBox GetBoundingBox()
         {
-            Vector3[] p = new Vector3[4];
-            Vector3 pos3 = new Vector3(m_Sprite.RotationCenter.X, m_Sprite.RotationCenter.Y, 0);
-            p[0] = new Vector3(0, 0, 0) - pos3;
-            p[1] = new Vector3(0, Rect.Bottom - Rect.Top, 0) - pos3;
-            p[2] = new Vector3(Rect.Right - Rect.Left, 0, 0) - pos3;
-            p[3] = new Vector3(Rect.Right - Rect.Left, Rect.Bottom - Rect.Top, 0) - pos3;
+            Vector3[] corners = new Vector3[4];
+            Vector3 rotationCenter = new Vector3(m_Sprite.RotationCenter.X, m_Sprite.RotationCenter.Y, 0);
+            corners[0] = new Vector3(0, 0, 0) - rotationCenter;
+            corners[1] = new Vector3(0, Rect.Bottom - Rect.Top, 0) - rotationCenter;
+            corners[2] = new Vector3(Rect.Right - Rect.Left, 0, 0) - rotationCenter;
+            corners[3] = new Vector3(Rect.Right - Rect.Left, Rect.Bottom - Rect.Top, 0) - rotationCenter;
 
 
             float minX = float.MaxValue;
@@ -167,16 +167,15 @@ namespace NGameBase.Actors
 
             for (int i = 0; i < 4; ++i)
             {
-                Vector2 pos = new Vector2();
-                pos.X = (float)Math.Cos(m_Rotation) * p[i].X - (float)Math.Sin(m_Rotation) * p[i].Y;
-                pos.Y = (float)Math.Sin(m_Rotation) * p[i].X + (float)Math.Cos(m_Rotation) * p[i].Y;
-                minX = Math.Min(minX, pos.X);
-                minY = Math.Min(minY, -pos.Y);
-                maxX = Math.Max(maxX, pos.X);
-                maxY = Math.Max(maxY, -pos.Y);
+                Vector2 rotated = new Vector2();
+                rotated.X = (float)Math.Cos(m_Rotation) * corners[i].X - (float)Math.Sin(m_Rotation) * corners[i].Y;
+                rotated.Y = (float)Math.Sin(m_Rotation) * corners[i].X + (float)Math.Cos(m_Rotation) * corners[i].Y;
+                minX = Math.Min(minX, rotated.X);
+                minY = Math.Min(minY, -rotated.Y);
+                maxX = Math.Max(maxX, rotated.X);
+                maxY = Math.Max(maxY, -rotated.Y);
             }
-            Rectangle p2 = Rect;
-            Vector3 origin = new Vector3((p2.Right - Rect.Left) / 2 - pos3.X, -(Rect.Bottom - Rect.Top) / 2 + pos3.Y, 0);
+            Vector3 origin = new Vector3((Rect.Right - Rect.Left) / 2 - rotationCenter.X, -(Rect.Bottom - Rect.Top) / 2 + rotationCenter.Y, 0);
 
             Vector3 min3 = new Vector3(minX, minY, m_Layer) + m_Offset - origin;
             Vector3 max3 = new Vector3(maxX, maxY, m_Layer) + m_Offset - origin;

@@ -68,15 +68,15 @@ namespace NGameBase.Actors
                 // actual geometry.
                 m_Model = AssetManager.Instance.GetAsset<ModelAsset, Model>(m_Filename);
                 m_BB = new BoundingBox(new Vector3(float.MaxValue), new Vector3(float.MinValue));
-                foreach (var part in m_Model.Meshes)
+                foreach (var mesh in m_Model.Meshes)
                 {
-                    m_BB.Min.X = Math.Min(m_BB.Min.X, part.BoundingSphere.Center.X - part.BoundingSphere.Radius);
-                    m_BB.Min.Y = Math.Min(m_BB.Min.Y, part.BoundingSphere.Center.Y - part.BoundingSphere.Radius);
-                    m_BB.Min.Z = Math.Min(m_BB.Min.Z, part.BoundingSphere.Center.Z - part.BoundingSphere.Radius);
+                    m_BB.Min.X = Math.Min(m_BB.Min.X, mesh.BoundingSphere.Center.X - mesh.BoundingSphere.Radius);
+                    m_BB.Min.Y = Math.Min(m_BB.Min.Y, mesh.BoundingSphere.Center.Y - mesh.BoundingSphere.Radius);
+                    m_BB.Min.Z = Math.Min(m_BB.Min.Z, mesh.BoundingSphere.Center.Z - mesh.BoundingSphere.Radius);
 
-                    m_BB.Max.X = Math.Max(m_BB.Max.X, part.BoundingSphere.Center.X + part.BoundingSphere.Radius);
-                    m_BB.Max.Y = Math.Max(m_BB.Max.Y, part.BoundingSphere.Center.Y + part.BoundingSphere.Radius);
-                    m_BB.Max.Z = Math.Max(m_BB.Max.Z, part.BoundingSphere.Center.Z + part.BoundingSphere.Radius);
+                    m_BB.Max.X = Math.Max(m_BB.Max.X, mesh.BoundingSphere.Center.X + mesh.BoundingSphere.Radius);
+                    m_BB.Max.Y = Math.Max(m_BB.Max.Y, mesh.BoundingSphere.Center.Y + mesh.BoundingSphere.Radius);
+                    m_BB.Max.Z = Math.Max(m_BB.Max.Z, mesh.BoundingSphere.Center.Z + mesh.BoundingSphere.Radius);
                 }
             }
         }

@@ -72,9 +72,8 @@ namespace NGameBase.Actors
             // Input is ignored unless the game runs in the input-accepting state.
             if (DataManager.Instance.RunState != DataManager.GameRunState.RunWithInput)
                 return;
-            bool is_state_changed = InputManager.Instance.Input.ControlState(
-                Microsoft.Xna.Framework.PlayerIndex.One, GUID.ToString()) == 1;
-            if ( is_state_changed)
+            if (InputManager.Instance.Input.ControlState(
+                Microsoft.Xna.Framework.PlayerIndex.One, GUID.ToString()) == 1)
             {
                 // The event is sent on every frame the control reads 1, not only when it first
                 // changes.

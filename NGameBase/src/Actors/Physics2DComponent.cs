@@ -281,7 +281,7 @@ namespace NGameBase.Actors
             if (Owner.Name.Contains("Raindrop"))
             {
                 // make splash
-                 m_RigidBody.ApplyForceAtLocalPoint(contact.Normal * 1 * 5, contact.Position);
+                 m_RigidBody.ApplyForceAtLocalPoint(contact.Normal * 5, contact.Position);
             }
 
             // Picks whichever body is not ours, so listeners always receive the other party.
@@ -298,8 +298,8 @@ namespace NGameBase.Actors
 
             // If the sender's mass is 0.3 or less, this body's motion is zeroed after every
             // collision.
-            RigidBody olda = (RigidBody)sender;
-            if (olda.Mass > 0.3)
+            RigidBody senderBody = (RigidBody)sender;
+            if (senderBody.Mass > 0.3)
             {
                 return;
             }
@@ -345,7 +345,7 @@ namespace NGameBase.Actors
             set
             {
                 //store state
-                bool st = Stuck;
+                bool stuck = Stuck;
                 m_Type = value;
 
                 //create proper shape
@@ -377,7 +377,7 @@ namespace NGameBase.Actors
                         break;
                 }
                 //restore state
-                Stuck = st;
+                Stuck = stuck;
             }
         }
 
@@ -418,8 +418,7 @@ namespace NGameBase.Actors
         {
             get
             {
-                Matrix mat = ConvertUnits.ToPixels(m_RigidBody == null ? Matrix.CreateRotationZ(m_Orientation) * Matrix.CreateTranslation(new Vector3(m_Position, 0)) : m_RigidBody.BodyMatrix);
-                return mat;
+                return ConvertUnits.ToPixels(m_RigidBody == null ? Matrix.CreateRotationZ(m_Orientation) * Matrix.CreateTranslation(new Vector3(m_Position, 0)) : m_RigidBody.BodyMatrix);
             }
             set
             {
@@ -558,22 +557,22 @@ namespace NGameBase.Actors
                 }
 
                 m_Vertices.Clear();
-                Vector2 bbox = new Vector2();
-                bbox.X = Owner.BoundingBox.Max.X - Owner.BoundingBox.Min.X;
-                bbox.Y = Owner.BoundingBox.Max.Y - Owner.BoundingBox.Min.Y;
+                Vector2 boxSize = new Vector2();
+                boxSize.X = Owner.BoundingBox.Max.X - Owner.BoundingBox.Min.X;
+                boxSize.Y = Owner.BoundingBox.Max.Y - Owner.BoundingBox.Min.Y;
                 List<Vector2> vertices = AssetManager.Instance.GetUnprocessedAsset<List<Vector2>, PolygonAsset>(m_PolygonFilename);
                 // The asset's point order is reversed, presumably to give the winding the body
                 // expects.
                 vertices.Reverse();
                 foreach (Vector2 point in vertices)
                 {
-                    Vector2 temp = point;
+                    Vector2 scaled = point;
                     // Asset points are in 0..1 and get scaled to the owner's box, centred on the
                     // origin, with Y flipped; for example, with a 100-pixel-wide box, x = 0.25
                     // becomes -25.
-                    temp.X = point.X * bbox.X - bbox.X / 2;
-                    temp.Y = bbox.Y - point.Y * bbox.Y - bbox.Y / 2;
-                    m_Vertices.Add(ConvertUnits.ToMeters(temp));
+                    scaled.X = point.X * boxSize.X - boxSize.X / 2;
+                    scaled.Y = boxSize.Y - point.Y * boxSize.Y - boxSize.Y / 2;
+                    m_Vertices.Add(ConvertUnits.ToMeters(scaled));
                 }
                 
                 SetPolygon();
@@ -613,7 +612,7 @@ namespace NGameBase.Actors
         public void OnDeserialized()
         {
       
-            bool st = Stuck;
+            bool stuck = Stuck;
             if (m_PolygonFilename != null && m_PolygonFilename != "")
             {
                 PolygonAsset= m_PolygonFilename;
@@ -621,7 +620,7 @@ namespace NGameBase.Actors
 
             Type = m_Type;
 
-            Stuck = st;
+            Stuck = stuck;
 
             CreateBodyFromProperties();
         }

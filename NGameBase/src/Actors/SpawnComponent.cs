@@ -84,18 +84,18 @@ namespace NGameBase.Actors
 
 		private Actor CreateActor()
 		{
-			const int val = 3;
+			const int raindropVariants = 3;
 			// The upper bound is exclusive, giving Raindrop1 to Raindrop3; that name also selects
 			// the texture, polygon and sound.
-			int num = m_Randomizer.Next(1, val + 1);
+			int raindropNumber = m_Randomizer.Next(1, raindropVariants + 1);
 
 
-			String name = "Raindrop" + num;
+			String name = "Raindrop" + raindropNumber;
 
-			Actor e = Singleton<Factory<Actor>>.Instance.Create();
+			Actor actor = Singleton<Factory<Actor>>.Instance.Create();
 
-			e.Name = name;
-			e.Move(Owner.Position);
+			actor.Name = name;
+			actor.Move(Owner.Position);
 
 			
 			// -1 keeps drops forever; otherwise a RemoveActor event fires after that many whole
@@ -103,36 +103,36 @@ namespace NGameBase.Actors
 			if (m_TimeToKeepActorsAlive != - 1)
 			{
 				var ts = new TimeSpan(0, 0, m_TimeToKeepActorsAlive);
-				var ev = new TimedEvent("RemoveActor", this, e, ts);
+				var ev = new TimedEvent("RemoveActor", this, actor, ts);
 				Singleton<EventManager>.Instance.RegisterTimedEvent(ev);
 			}
 			
 			Graphics2DComponent graphics2DComponent = (Graphics2DComponent)Singleton<Factory<ActorComponent>>.Instance.Create("Graphics2DComponent");
-			graphics2DComponent.Owner = e;
+			graphics2DComponent.Owner = actor;
 			graphics2DComponent.Name = name;
 			graphics2DComponent.TextureAsset = graphics2DComponent.Name;
-			e.AddComponent(graphics2DComponent);
+			actor.AddComponent(graphics2DComponent);
 
 			Physics2DComponent physics2DComponent = (Physics2DComponent)Singleton<Factory<ActorComponent>>.Instance.Create("Physics2DComponent");
-			physics2DComponent.Owner = e;
+			physics2DComponent.Owner = actor;
 			physics2DComponent.Name = name;
 			physics2DComponent.Mass = 0.01f;
 			physics2DComponent.PolygonAsset = name;
-			physics2DComponent.CollisionGroup = (2);
+			physics2DComponent.CollisionGroup = 2;
 
-			e.AddComponent(physics2DComponent);
+			actor.AddComponent(physics2DComponent);
 		
 
 			SoundComponent soundComponent = (SoundComponent)Singleton<Factory<ActorComponent>>.Instance.Create("SoundComponent");
-			soundComponent.Owner = e;
+			soundComponent.Owner = actor;
 			soundComponent.Name = "SoundComponent";
 			soundComponent.PlayOnEvent = "collision";
 			// At least 100 ms between collision sounds.
 			soundComponent.WaitTime = new TimeSpan(0, 0, 0, 0, 100);
 			soundComponent.SoundName = name;
-			e.AddComponent(soundComponent);
+			actor.AddComponent(soundComponent);
 
-			return e;
+			return actor;
 		}
 
 
