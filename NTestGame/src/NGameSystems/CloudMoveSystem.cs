@@ -37,14 +37,14 @@ namespace NGameSystems
         {
             // Each frame the cloud is given a velocity of ten times its offset to the target, so
             // it slows as it closes in. For an offset of (3, -4) the velocity is (30, -40).
-            foreach( Actor a in m_Clouds.Keys )
+            foreach( Actor cloud in m_Clouds.Keys )
             {
-                Actor v = m_Clouds[ a ];
-                Vector3 dir = v.Position - a.Position;
+                Actor flower = m_Clouds[ cloud ];
+                Vector3 dir = flower.Position - cloud.Position;
                 Vector2 v2Dir = new Vector2( dir.X, dir.Y ) * 10;
-                GameEvent clcl = new GameEvent( "SetVelocity", this, v2Dir );
+                GameEvent velocityEvent = new GameEvent( "SetVelocity", this, v2Dir );
 
-                a.HandleLocalEvent( clcl, false );
+                cloud.HandleLocalEvent( velocityEvent, false );
             }
         }
 
@@ -72,31 +72,31 @@ namespace NGameSystems
                 // collision reported the other way round is ignored.
                 RigidBody bodA = ( RigidBody ) ev.Sender;
 
-                Physics2DComponent aA = ( Physics2DComponent ) bodA.Tag;
+                Physics2DComponent physicsA = ( Physics2DComponent ) bodA.Tag;
                 
 
-                Actor owner = aA.Owner;
+                Actor cloudActor = physicsA.Owner;
 
                 // Leaves on any collision that is not a cloud hitting a bee, matched by substrings
                 // of the actor names.
-                if( !owner.Name.Contains( "Cloud" ) )
+                if( !cloudActor.Name.Contains( "Cloud" ) )
                 {
                     return;
                 }
 
                 RigidBody bodB = ( RigidBody ) ev.Data;
 
-                Physics2DComponent aB = ( Physics2DComponent ) bodB.Tag;
+                Physics2DComponent physicsB = ( Physics2DComponent ) bodB.Tag;
 
 
-                Actor owner2 = aB.Owner;
+                Actor beeActor = physicsB.Owner;
 
-                if( !owner2.Name.Contains( "Bee" ) )
+                if( !beeActor.Name.Contains( "Bee" ) )
                 {
                     return;
                 }
 
-                foreach( ActorComponent aC in owner2.Components )
+                foreach( ActorComponent aC in beeActor.Components )
                 {
                     if( aC is BeeController )
                     {
@@ -110,7 +110,7 @@ namespace NGameSystems
                             {
                                 // Every flower of the bee's colour overwrites the entry, so the
                                 // cloud chases the last matching flower in the list.
-                                m_Clouds[ owner ] = fA.Owner;
+                                m_Clouds[ cloudActor ] = fA.Owner;
 
                             }
 

@@ -78,16 +78,16 @@ namespace NGameSystems
         {
             if (gameevent.Name == "FlowerScore")
             {
-                FlowerComponent c = (FlowerComponent)gameevent.Sender;
+                FlowerComponent flower = (FlowerComponent)gameevent.Sender;
                 // Flowers of size 1 or less score nothing.
-                if (c.Size <= 1)
+                if (flower.Size <= 1)
                 {
                     return;
                 }
 
                 // A colour without a key in the map throws here; only pink, yellow and white are
                 // set up.
-                m_PointMap[c.Color] += c.Size;
+                m_PointMap[flower.Color] += flower.Size;
             }
         }
 

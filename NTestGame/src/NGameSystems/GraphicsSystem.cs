@@ -39,7 +39,7 @@ namespace NGameSystems
 
             foreach( NGameBase.Graphics.Sprite sprite in Singleton< GraphicsManager >.Instance.TransparentSprites )
             {
-                NGameBase.Graphics.Sprite graphic_sprite = ( NGameBase.Graphics.Sprite )sprite;
+                NGameBase.Graphics.Sprite graphic_sprite = sprite;
 
                 // Offsets the position by the rotation centre, with Y flipped, before the parallax
                 // blend.

@@ -87,22 +87,22 @@ namespace NGameSystems
 
                     // A flower colour outside the three listed leaves this empty, and it is still
                     // passed to the asset lookup.
-                    string texture = "";
+                    string textureName = "";
                     if( fC.Color == EColor.EPink )
                     {
-                        texture = "RingPink";
+                        textureName = "RingPink";
                     }
                     else if( fC.Color == EColor.EYellow )
                     {
-                        texture = "RingYellow";
+                        textureName = "RingYellow";
                     }
                     else if( fC.Color == EColor.EWhite )
                     {
-                        texture = "RingWhite";
+                        textureName = "RingWhite";
                     }
 
                     Sprite sprite = new Sprite();
-                    sprite.Texture = Singleton< AssetManager >.Instance.GetAsset< Basic2DTexture, Texture2D >( texture );
+                    sprite.Texture = Singleton< AssetManager >.Instance.GetAsset< Basic2DTexture, Texture2D >( textureName );
 
                     Vector2 rotationCenter = new Vector2( sprite.Texture.Width, sprite.Texture.Height ) * 0.5f;
 

@@ -54,11 +54,11 @@ namespace NTestGame
 
 
             // Registers each component of the new level so the systems can find them by type.
-            foreach( NGameBase.Actors.Actor a in level.Actors )
+            foreach( NGameBase.Actors.Actor actor in level.Actors )
             {
-                foreach( NGameBase.Actors.ActorComponent b in a.Components )
+                foreach( NGameBase.Actors.ActorComponent component in actor.Components )
                 {
-                    Singleton<DataManager>.Instance.AddActorComponent( b );
+                    Singleton<DataManager>.Instance.AddActorComponent( component );
                 }
             }
         }

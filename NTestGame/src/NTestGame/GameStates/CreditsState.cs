@@ -84,12 +84,12 @@ namespace NTestGame.GameStates
                 String text = m_CreditsTexts[i];
                 // Line i sits i*50 below the scroll offset; with m_currh 500, line 2 is at 600 and
                 // still hidden.
-                float currh = i * 50 + m_currh;
+                float lineY = i * 50 + m_currh;
                 // Only lines strictly between 75 and 500 are drawn, keeping text off the logo area
                 // and bottom edge.
-                if (currh > 75 && currh < 500)
+                if (lineY > 75 && lineY < 500)
                 {
-                    m_SpriteBatch.DrawString(font, text, new Vector2(250, currh), Color.Pink, 0, new Vector2(0), 0.3f, SpriteEffects.None, 0f);
+                    m_SpriteBatch.DrawString(font, text, new Vector2(250, lineY), Color.Pink, 0, new Vector2(0), 0.3f, SpriteEffects.None, 0f);
                 }
             }
 

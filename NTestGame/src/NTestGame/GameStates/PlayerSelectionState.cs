@@ -68,24 +68,24 @@ namespace NTestGame.GameStates
 
             int aborted = 0;
 
-            foreach( IController i in Singleton<InputManager>.Instance.Controllers )
+            foreach( IController controller in Singleton<InputManager>.Instance.Controllers )
             {
                 // The Contains check stops a controller that holds OK across frames from joining
                 // twice or creating a second player.
-                if( i.IsButtonPressed( ESpecialGameButtons.Ok ) && !m_OKControllers.Contains( i ) )
+                if( controller.IsButtonPressed( ESpecialGameButtons.Ok ) && !m_OKControllers.Contains( controller ) )
                 {
-                    m_OKControllers.Add( i );
+                    m_OKControllers.Add( controller );
                     // The colour is recorded before SwitchColor runs, so a player gets the team
                     // shown on screen when OK was pressed.
-                    m_Controllers[ i ] = m_CurrentColor;
+                    m_Controllers[ controller ] = m_CurrentColor;
 
-                    Player p = new Player( i, m_CurrentColor );
+                    Player p = new Player( controller, m_CurrentColor );
 
                     Singleton< DataManager >.Instance.Players.Add( p );
 
                     SwitchColor();
                 }
-                else if( i.IsButtonPressed( ESpecialGameButtons.Abort ) && m_OKControllers.Contains( i ) )
+                else if( controller.IsButtonPressed( ESpecialGameButtons.Abort ) && m_OKControllers.Contains( controller ) )
                 {
                     // Counts the joined controllers pressing Aborted this frame.
                     ++aborted;
@@ -104,9 +104,9 @@ namespace NTestGame.GameStates
             {
                 // Moves the actor to the camera target so it follows the camera, and it is only
                 // updated while the camera has a target.
-                Matrix tran = Matrix.Identity;
-                tran.Translation = new Vector3( Singleton<CameraManager>.Instance.ActiveCamera.CurrentTarget, 0f );
-                m_Actor.Transform = tran;
+                Matrix transform = Matrix.Identity;
+                transform.Translation = new Vector3( Singleton<CameraManager>.Instance.ActiveCamera.CurrentTarget, 0f );
+                m_Actor.Transform = transform;
                 m_Actor.Update( time );
             }
         }
@@ -163,19 +163,19 @@ namespace NTestGame.GameStates
 
 
             // Any colour other than Yellow or White is shown as Pink.
-            string colorS = "Pink";
+            string colorName = "Pink";
             if( m_CurrentColor == EColor.EYellow )
             {
-                colorS = "Yellow";
+                colorName = "Yellow";
             }
             else if( m_CurrentColor == EColor.EWhite )
             {
-                colorS = "White";
+                colorName = "White";
             }
 
             
             
-            SpriteFont asset = Singleton< AssetManager >.Instance.GetAsset< FontAsset, SpriteFont >( "AltamonteNF" );
+            SpriteFont font = Singleton< AssetManager >.Instance.GetAsset< FontAsset, SpriteFont >( "AltamonteNF" );
 
             //Display controllers (players)
             foreach (Player p in Singleton<DataManager>.Instance.Players) {
@@ -223,7 +223,7 @@ namespace NTestGame.GameStates
                 // Only indexes below 5 get a number drawn over the icon.
                 if( playerIndex < 5 )
                 {
-                    m_SpriteBatch.DrawString( asset,
+                    m_SpriteBatch.DrawString( font,
                         playerIndex.ToString(),
                         new Vector2( screenX + 30, screenY + 30 ),
                         Color.DarkGreen,
@@ -241,31 +241,31 @@ namespace NTestGame.GameStates
 
             Color textColor = Color.Orange;
 
-            string text = "To join the " + colorS + " team, ";
+            string text = "To join the " + colorName + " team, ";
             {
-                m_SpriteBatch.DrawString( asset, text, new Vector2( 50f, 150f ), textColor, 0f, Vector2.Zero, 0.4f, SpriteEffects.None, 0.5f );
+                m_SpriteBatch.DrawString( font, text, new Vector2( 50f, 150f ), textColor, 0f, Vector2.Zero, 0.4f, SpriteEffects.None, 0.5f );
 
                 text = "press Button A on your gamepad, or";
-                m_SpriteBatch.DrawString( asset, text, new Vector2( 50f, 200f ), textColor, 0f, Vector2.Zero, 0.4f, SpriteEffects.None, 0.5f );
+                m_SpriteBatch.DrawString( font, text, new Vector2( 50f, 200f ), textColor, 0f, Vector2.Zero, 0.4f, SpriteEffects.None, 0.5f );
 
                 text = "press Shift on your keyboard!";
-                m_SpriteBatch.DrawString( asset, text, new Vector2( 50f, 250f ), textColor, 0f, Vector2.Zero, 0.4f, SpriteEffects.None, 0.5f );
+                m_SpriteBatch.DrawString( font, text, new Vector2( 50f, 250f ), textColor, 0f, Vector2.Zero, 0.4f, SpriteEffects.None, 0.5f );
             }
 
             // The start instructions appear only once at least two controllers have joined.
             if( m_OKControllers.Count > 1 )
             {
                 text = "When you are ready to play, all players";
-                m_SpriteBatch.DrawString( asset, text, new Vector2( 50, 400 ), textColor, 0, new Vector2( 0, 0 ), 0.3f, SpriteEffects.None, 0.5f );
+                m_SpriteBatch.DrawString( font, text, new Vector2( 50, 400 ), textColor, 0, new Vector2( 0, 0 ), 0.3f, SpriteEffects.None, 0.5f );
 
                 text = "should press and hold the B button on their gamepad or";
-                m_SpriteBatch.DrawString( asset, text, new Vector2( 50, 450 ), textColor, 0, new Vector2( 0, 0 ), 0.3f, SpriteEffects.None, 0.5f );
+                m_SpriteBatch.DrawString( font, text, new Vector2( 50, 450 ), textColor, 0, new Vector2( 0, 0 ), 0.3f, SpriteEffects.None, 0.5f );
 
                 text = "their Control button on the keyboard";
-                m_SpriteBatch.DrawString( asset, text, new Vector2( 50, 500 ), textColor, 0, new Vector2( 0, 0 ), 0.3f, SpriteEffects.None, 0.5f );
+                m_SpriteBatch.DrawString( font, text, new Vector2( 50, 500 ), textColor, 0, new Vector2( 0, 0 ), 0.3f, SpriteEffects.None, 0.5f );
 
                 text = "The game will then start!!";
-                m_SpriteBatch.DrawString( asset, text, new Vector2( 50, 570), textColor, 0, new Vector2( 0, 0 ), 0.3f, SpriteEffects.None, 0.5f );
+                m_SpriteBatch.DrawString( font, text, new Vector2( 50, 570), textColor, 0, new Vector2( 0, 0 ), 0.3f, SpriteEffects.None, 0.5f );
 
 
             }

@@ -224,16 +224,16 @@ namespace NTestGame.GameStates
 
             // Takes the box's min X and max Y in world space and converts them to screen space as
             // the anchor for the text.
-            Vector2 boxMinScreenPos = new Vector2(m_Actor.Actor.BoundingBox.Min.X, m_Actor.Actor.BoundingBox.Max.Y);
-            boxMinScreenPos.X += m_Actor.Actor.Position.X;
-            boxMinScreenPos.Y += m_Actor.Actor.Position.Y;
-            Vector2 firstLine = Singleton<CameraManager>.Instance.ActiveCamera.TransformWorldToScreen(boxMinScreenPos);
+            Vector2 boxCornerWorldPos = new Vector2(m_Actor.Actor.BoundingBox.Min.X, m_Actor.Actor.BoundingBox.Max.Y);
+            boxCornerWorldPos.X += m_Actor.Actor.Position.X;
+            boxCornerWorldPos.Y += m_Actor.Actor.Position.Y;
+            Vector2 firstLine = Singleton<CameraManager>.Instance.ActiveCamera.TransformWorldToScreen(boxCornerWorldPos);
 
             const int marginX = 80;
             const int marginY = 80;
 
             // Line spacing in pixels. Lines longer than the box are not wrapped.
-            const int lineLengthY = 20;
+            const int lineSpacingY = 20;
 
             int currX = (int)firstLine.X + marginX;
             int currY = (int)firstLine.Y + marginY;
@@ -300,7 +300,7 @@ namespace NTestGame.GameStates
             int i = 0; 
             foreach(string textLine in textLines)
             {
-                m_SpriteBatch.DrawString(font, textLine, new Vector2(currX, currY + lineLengthY * i), Color.Black);
+                m_SpriteBatch.DrawString(font, textLine, new Vector2(currX, currY + lineSpacingY * i), Color.Black);
                 i++;
             }
 
