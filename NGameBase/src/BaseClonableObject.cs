@@ -18,10 +18,10 @@ namespace NGameBase
                 Type typeOfIFace = fieldInfo.FieldType.GetInterface("ICloneable", true);
                 if (typeOfIFace != null)
                 {
-                    ICloneable cloneableClone = (((ICloneable)fieldInfo.GetValue(this)));
+                    ICloneable cloneableValue = (((ICloneable)fieldInfo.GetValue(this)));
                     // Cloneable fields get a deep copy. Other fields get their value copied, so
                     // reference types are shared.
-                    objFields[i].SetValue(objClone, cloneableClone == null ? null : cloneableClone.Clone());
+                    objFields[i].SetValue(objClone, cloneableValue == null ? null : cloneableValue.Clone());
                 }
                 else
                     objFields[i].SetValue(objClone, fieldInfo.GetValue(this));

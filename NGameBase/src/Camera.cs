@@ -78,18 +78,18 @@ namespace NGameBase
 			if (Singleton<DataManager>.Instance.RunState != DataManager.GameRunState.RunWithInput)
 				return;
 
-			int num = 0;
+			int framed_count = 0;
 			// Bounds start at infinity so the first box counted sets them.
-			var vector2 = new Vector2(float.PositiveInfinity, float.PositiveInfinity);
-			var vector3 = new Vector2(float.NegativeInfinity, float.NegativeInfinity);
+			var bounds_min = new Vector2(float.PositiveInfinity, float.PositiveInfinity);
+			var bounds_max = new Vector2(float.NegativeInfinity, float.NegativeInfinity);
 
 			foreach (ControllerComponent controllerComponent in Singleton<DataManager>.Instance.ControllerComponents)
 			{
-				++num;
-				vector2.X = System.Math.Min(vector2.X, controllerComponent.Owner.BoundingBox.Min.X + controllerComponent.Owner.Position.X);
-				vector2.Y = System.Math.Min(vector2.Y, controllerComponent.Owner.BoundingBox.Min.Y + controllerComponent.Owner.Position.Y);
-				vector3.X = System.Math.Max(vector3.X, controllerComponent.Owner.BoundingBox.Max.X + controllerComponent.Owner.Position.X);
-				vector3.Y = System.Math.Max(vector3.Y, controllerComponent.Owner.BoundingBox.Max.Y + controllerComponent.Owner.Position.Y);
+				++framed_count;
+				bounds_min.X = System.Math.Min(bounds_min.X, controllerComponent.Owner.BoundingBox.Min.X + controllerComponent.Owner.Position.X);
+				bounds_min.Y = System.Math.Min(bounds_min.Y, controllerComponent.Owner.BoundingBox.Min.Y + controllerComponent.Owner.Position.Y);
+				bounds_max.X = System.Math.Max(bounds_max.X, controllerComponent.Owner.BoundingBox.Max.X + controllerComponent.Owner.Position.X);
+				bounds_max.Y = System.Math.Max(bounds_max.Y, controllerComponent.Owner.BoundingBox.Max.Y + controllerComponent.Owner.Position.Y);
 			}
 
 			// Flowers and clouds are framed when no controllers exist or while any player holds
@@ -98,11 +98,11 @@ namespace NGameBase
 			{
 				foreach (FlowerComponent flower in Singleton<DataManager>.Instance.GetFlowerComponents())
 				{
-					++num;
-					vector2.X = System.Math.Min(vector2.X, flower.Owner.BoundingBox.Min.X + flower.Owner.Position.X);
-					vector2.Y = System.Math.Min(vector2.Y, flower.Owner.BoundingBox.Min.Y + flower.Owner.Position.Y);
-					vector3.X = System.Math.Max(vector3.X, flower.Owner.BoundingBox.Max.X + flower.Owner.Position.X);
-					vector3.Y = System.Math.Max(vector3.Y, flower.Owner.BoundingBox.Max.Y + flower.Owner.Position.Y);
+					++framed_count;
+					bounds_min.X = System.Math.Min(bounds_min.X, flower.Owner.BoundingBox.Min.X + flower.Owner.Position.X);
+					bounds_min.Y = System.Math.Min(bounds_min.Y, flower.Owner.BoundingBox.Min.Y + flower.Owner.Position.Y);
+					bounds_max.X = System.Math.Max(bounds_max.X, flower.Owner.BoundingBox.Max.X + flower.Owner.Position.X);
+					bounds_max.Y = System.Math.Max(bounds_max.Y, flower.Owner.BoundingBox.Max.Y + flower.Owner.Position.Y);
 				}
 
 				foreach (var actor in Singleton<DataManager>.Instance.Level.Actors)
@@ -110,31 +110,31 @@ namespace NGameBase
 					// Clouds are found by a case-sensitive substring of the actor name.
 					if (actor.Name.Contains("Cloud"))
 					{
-						++num;
-						vector2.X = System.Math.Min(vector2.X, actor.BoundingBox.Min.X + actor.Position.X);
-						vector2.Y = System.Math.Min(vector2.Y, actor.BoundingBox.Min.Y + actor.Position.Y);
-						vector3.X = System.Math.Max(vector3.X, actor.BoundingBox.Max.X + actor.Position.X);
-						vector3.Y = System.Math.Max(vector3.Y, actor.BoundingBox.Max.Y + actor.Position.Y);
+						++framed_count;
+						bounds_min.X = System.Math.Min(bounds_min.X, actor.BoundingBox.Min.X + actor.Position.X);
+						bounds_min.Y = System.Math.Min(bounds_min.Y, actor.BoundingBox.Min.Y + actor.Position.Y);
+						bounds_max.X = System.Math.Max(bounds_max.X, actor.BoundingBox.Max.X + actor.Position.X);
+						bounds_max.Y = System.Math.Max(bounds_max.Y, actor.BoundingBox.Max.Y + actor.Position.Y);
 					}
 				}
 			}
 
 			// With nothing counted and no target there is no box to frame, so center and zoom stay.
-			if (num == 0 && !IsTargetting)
+			if (framed_count == 0 && !IsTargetting)
 				return;
 
 			{
 				// Fraction of the remaining distance the center moves per frame: 1 snaps, 0.05
 				// while targetting, 0.03 while SecondAbility is held, which wins over targetting.
 				float t = 1f;
-				Vector2 new_center = (vector3 + vector2) / 2f;
+				Vector2 new_center = (bounds_max + bounds_min) / 2f;
 				if (IsTargetting)
 				{
 					new_center = m_CurrentTarget;
 					// While targetting, a 600-unit square around the target replaces the actor
 					// bounds.
-					vector2 = m_CurrentTarget - new Vector2(300);
-					vector3 = m_CurrentTarget + new Vector2(300);
+					bounds_min = m_CurrentTarget - new Vector2(300);
+					bounds_max = m_CurrentTarget + new Vector2(300);
 					t = 0.05f;
 				}
 
@@ -143,26 +143,26 @@ namespace NGameBase
 					t = 0.03f;
 				}
 
-				m_Center += (new Vector2(new_center.X, new_center.Y) - new Vector2(m_Center.X, m_Center.Y)) * t;
+				m_Center += (new_center - m_Center) * t;
 
 				// Adds a 300-unit margin on each side so framed actors stay clear of the window
 				// edge.
-				vector3 += new Vector2(300.0f);
+				bounds_max += new Vector2(300.0f);
 
-				vector2 -= new Vector2(300.0f);
+				bounds_min -= new Vector2(300.0f);
 
 				// Zoom that keeps the farthest edge within 1 vertically and the aspect
 				// horizontally; e.g. height 600 and an edge 450 above the center give 1.5, so zoom
 				// 1/1.5. The result is capped at 1.
-				float val1_1 = m_InternalZoom * System.Math.Abs(m_Center.Y - vector3.Y);
-				float val1_2 = m_InternalZoom * System.Math.Abs(m_Center.Y - vector2.Y);
-				float num3 = 1f / System.Math.Max(val1_1, val1_2);
+				float max_y_extent = m_InternalZoom * System.Math.Abs(m_Center.Y - bounds_max.Y);
+				float min_y_extent = m_InternalZoom * System.Math.Abs(m_Center.Y - bounds_min.Y);
+				float zoom_fit_y = 1f / System.Math.Max(max_y_extent, min_y_extent);
 
-				float val1_3 = m_InternalZoom * System.Math.Abs(m_Center.X - vector3.X);
-				float val1_4 = m_InternalZoom * System.Math.Abs(m_Center.X - vector2.X);
-				float num4 = Singleton<GraphicsManager>.Instance.m_Aspect / System.Math.Max(val1_3, val1_4);
+				float max_x_extent = m_InternalZoom * System.Math.Abs(m_Center.X - bounds_max.X);
+				float min_x_extent = m_InternalZoom * System.Math.Abs(m_Center.X - bounds_min.X);
+				float zoom_fit_x = Singleton<GraphicsManager>.Instance.m_Aspect / System.Math.Max(max_x_extent, min_x_extent);
 
-				m_ZoomTarget = System.Math.Min(1f, System.Math.Min(num4, num3));
+				m_ZoomTarget = System.Math.Min(1f, System.Math.Min(zoom_fit_x, zoom_fit_y));
 			}
 
 			// Both directions and both branches close 10% of the gap per frame.
@@ -205,9 +205,7 @@ namespace NGameBase
 		/// </summary>
 		public Vector2 TransformWorldToCamera(Vector2 position)
 		{
-			Vector2 pos = position - m_Center;
-
-			Vector2 transformed_pos = pos;
+			Vector2 transformed_pos = position - m_Center;
 			transformed_pos.X *= m_Zoom * m_InternalZoom; // zoom-factor
 			transformed_pos.Y *= m_Zoom * m_InternalZoom; // zoom-factor
 
@@ -255,8 +253,8 @@ namespace NGameBase
 			transformed_pos.Y = 2 * (1 - transformed_pos.Y) - 1;
 			transformed_pos.X = Singleton<GraphicsManager>.Instance.m_Aspect * (transformed_pos.X * 2 - 1);
 
-			Vector2 screen_coordinates = transformed_pos / (m_Zoom * m_InternalZoom) + m_Center;
-			return screen_coordinates;
+			Vector2 world_pos = transformed_pos / (m_Zoom * m_InternalZoom) + m_Center;
+			return world_pos;
 		}
 
 		public float Zoom

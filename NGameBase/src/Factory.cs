@@ -58,9 +58,7 @@ namespace NGameBase
         public T Create(string type)
         {
             Type t = m_Types[type];
-            T obj = (T)Activator.CreateInstance(t);
-
-            return obj;
+            return (T)Activator.CreateInstance(t);
         }
         /// <summary>
         /// Needs T to be concrete with a public parameterless constructor, otherwise Activator
@@ -68,9 +66,7 @@ namespace NGameBase
         /// </summary>
         public T Create()
         {
-            T obj = (T)Activator.CreateInstance(typeof(T));
-
-            return obj;
+            return (T)Activator.CreateInstance(typeof(T));
         }
     }
 }

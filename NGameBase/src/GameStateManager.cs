@@ -66,18 +66,18 @@ namespace NGameBase
 
             // The list is collected top-down as far as the first state that blocks drawing. It is
             // then reversed so lower states draw first and the top state draws last, on top.
-            List<GameState> blownUpSet = new List<GameState>();
+            List<GameState> statesToDraw = new List<GameState>();
             foreach (GameState state in ActiveGameStates)
             {
-                blownUpSet.Add(state);
+                statesToDraw.Add(state);
                 if (state.BlocksDraw)
                 {
                     break;
                 }
             }
             // reverse
-            blownUpSet.Reverse();
-            foreach(GameState state in blownUpSet)
+            statesToDraw.Reverse();
+            foreach(GameState state in statesToDraw)
             {
                 state.Draw(gameTime);
             }

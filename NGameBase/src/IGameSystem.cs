@@ -39,8 +39,8 @@ namespace NGameBase
         /// <summary>
         /// update logic for the system
         /// </summary>
-        /// <param name="delta_time">time since last update</param>
-        public abstract void Update(GameTime delta_time);        
+        /// <param name="gametime">time since last update</param>
+        public abstract void Update(GameTime gametime);        
     }
 
     /// <summary>

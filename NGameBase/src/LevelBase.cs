@@ -61,11 +61,11 @@ namespace NGameBase
         public void ShutDown()
         {
             // makes the level clean up after itself.
-            foreach (Actor ac in Actors)
+            foreach (Actor actor in Actors)
             {
-                foreach (ActorComponent ac2 in ac.Components)
+                foreach (ActorComponent component in actor.Components)
                 {
-                    Singleton<DataManager>.Instance.RemoveActorComponent(ac2);
+                    Singleton<DataManager>.Instance.RemoveActorComponent(component);
                 }
             }
 

@@ -9,7 +9,7 @@ public class MyGraphicsDeviceManager : GraphicsDeviceManager
     public MyGraphicsDeviceManager(Microsoft.Xna.Framework.Game game)
         : base(game)
     {
-        m_WindowHandle = new IntPtr(0);
+        m_WindowHandle = IntPtr.Zero;
         PreparingDeviceSettings += OnPreparingDeviceSettings;
     }
 
@@ -23,7 +23,7 @@ public class MyGraphicsDeviceManager : GraphicsDeviceManager
     protected void OnPreparingDeviceSettings(Object sender, PreparingDeviceSettingsEventArgs args)
     {
         // With no handle given, the device settings are left unchanged.
-        if (m_WindowHandle != new IntPtr(0))
+        if (m_WindowHandle != IntPtr.Zero)
         {
             // Points the device at the host window instead of the game window.
             args.GraphicsDeviceInformation.PresentationParameters.DeviceWindowHandle = m_WindowHandle;

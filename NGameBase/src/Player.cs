@@ -172,9 +172,7 @@ namespace NGameBase
             // Re-enabled and re-marked as controlled every frame while input runs.
             CurrentControllerComponent.Owner.Enabled = true;
             CurrentControllerComponent.IsControlled = true;
-            Vector2 movement = new Vector2();
-            
-            movement = m_Controller.GetMovement();
+            Vector2 movement = m_Controller.GetMovement();
             CurrentControllerComponent.OnDigitalMove(movement);
 
             // Abilities are handed on once per press, so a held button does not repeat them.

@@ -21,6 +21,6 @@ namespace NGameBase
                 return m_Instance;
             }
         }
-        private static T m_Instance = default(T);
+        private static T m_Instance = null;
     }
 }

@@ -93,7 +93,7 @@ namespace Ragu.Tests
                 Assert.Equal(2, Singleton<DataManager>.Instance.GetFlowerComponents().Count);
                 Assert.Contains(Singleton<DataManager>.Instance.Level.Actors, a => a.Name.Contains("Cloud"));
                 Assert.Contains(Singleton<DataManager>.Instance.Level.GameSystems, s => s is CloudMoveSystem);
-                Assert.Equal("mus_ingame_001", TheGame.Field<string>(Singleton<SoundManager>.Instance, "m_QueudMusic"));
+                Assert.Equal("mus_ingame_001", TheGame.Field<string>(Singleton<SoundManager>.Instance, "m_QueuedMusic"));
             });
         }
 

@@ -60,7 +60,7 @@ namespace NGameBase.Managers
 
 			string path = GetAssetFolder<K>(true);
 			path += asset_name + m_UnprocessedAssetFileExtensions[typeof(K)];
-			var obj = Singleton<SerializingManager>.Instance.LoadFromFile<T>(path);
+			var asset = Singleton<SerializingManager>.Instance.LoadFromFile<T>(path);
 
 			// Only clonable types are cached, and a clone is stored rather than the returned
 			// object; other types are read from file on every call.
@@ -68,18 +68,18 @@ namespace NGameBase.Managers
 			{
 				m_CachedUnprocessedAssets[asset_name] = ((typeof(ICloneable)).InvokeMember(
 					"Clone", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null,
-				  obj, new object[] { }));
+				  asset, new object[] { }));
 			}
-			return obj;
+			return asset;
 		}
 
 		public K GetAsset<T, K>(string asset_name) where K : class
 		{
 			// The content path is the folder plus the name without an extension.
-			String dependency = m_AssetTypeFolders[typeof(T)] + asset_name;
+			String asset_path = m_AssetTypeFolders[typeof(T)] + asset_name;
 			try
 			{
-				return Singleton<DataManager>.Instance.ContentManager.Load<K>(dependency);
+				return Singleton<DataManager>.Instance.ContentManager.Load<K>(asset_path);
 			}
 			catch (Exception)
 			{
@@ -87,7 +87,7 @@ namespace NGameBase.Managers
 				Singleton<Logger>.Instance.Log("Could not load asset " + asset_name + " of type " + typeof(T).Name + "\n");
 			}
 
-			return default(K);
+			return null;
 		}
 
 		public List<String> GetAssets<T>() where T : class
@@ -110,20 +110,20 @@ namespace NGameBase.Managers
 
 			Assembly assembly = Assembly.GetExecutingAssembly();
 			// Folders are resolved next to the executing assembly, not the working directory.
-			String assemblyFilename = Path.GetDirectoryName(Path.GetFullPath(assembly.Location));
+			String folderPath = Path.GetDirectoryName(Path.GetFullPath(assembly.Location));
 
-			assemblyFilename += "/" + path;
+			folderPath += "/" + path;
 
-			var DirInfo = new DirectoryInfo(assemblyFilename);
-			var files = DirInfo.GetFiles("*.*");
+			var dirInfo = new DirectoryInfo(folderPath);
+			var files = dirInfo.GetFiles("*.*");
 
 			foreach (var file in files)
 			{
 				if (strip_extension)
 				{
 					// Only text before the first dot is kept; "a.b.xnb" gives "a".
-					var stripped = file.Name.Split('.');
-					names.Add(stripped[0]);
+					var nameParts = file.Name.Split('.');
+					names.Add(nameParts[0]);
 				}
 				else
 				{

@@ -75,14 +75,14 @@ namespace NGameBase.Managers
         /// </summary>
         public List<FlowerComponent> GetFlowerComponents()
         {
-            List<FlowerComponent> types = new List<FlowerComponent>();
+            List<FlowerComponent> flowers = new List<FlowerComponent>();
             if (!m_ActorComponents.ContainsKey(typeof(FlowerComponent)))
-                return types;
-            foreach (ActorComponent a in m_ActorComponents[typeof(FlowerComponent)])
+                return flowers;
+            foreach (ActorComponent component in m_ActorComponents[typeof(FlowerComponent)])
             {
-                types.Add((FlowerComponent)a);
+                flowers.Add((FlowerComponent)component);
             }
-            return types;
+            return flowers;
         }
 
         /// <summary>
@@ -94,11 +94,11 @@ namespace NGameBase.Managers
             float nearest_dist = 1000000;
             Actor nearest_actor = null;
 
-            foreach (Actor a in Level.Actors)
+            foreach (Actor actor in Level.Actors)
             {
                 // nearest_dist is shared by reference, so a later actor only wins if it beats
                 // every earlier one.
-                Actor closest_actor = FindClosestActor(a, pos, ref nearest_dist);
+                Actor closest_actor = FindClosestActor(actor, pos, ref nearest_dist);
                 if (closest_actor != null)
                 {
                     nearest_actor = closest_actor;

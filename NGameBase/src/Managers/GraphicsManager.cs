@@ -79,7 +79,7 @@ namespace NGameBase.Managers
                 m_GraphicsDeviceManager.PreferredBackBufferHeight = (int)value.Y;
                 // The aspect here comes from the requested size, not the viewport, and a height of
                 // zero gives infinity or NaN.
-                m_Aspect = (float)value.X / (float)value.Y;
+                m_Aspect = value.X / value.Y;
                 m_GraphicsDeviceManager.ApplyChanges();
             }
         }

@@ -38,7 +38,7 @@ namespace NGameBase.Managers
         public void Initialize(GameBase game)
         {
             // Create the game input and add it to the global components
-            m_GameInput = new XGameInput(game as Microsoft.Xna.Framework.Game);
+            m_GameInput = new XGameInput(game);
             m_KeyStates = new Dictionary<string, bool>();
             m_Controllers = new List<IController>();
 
@@ -65,7 +65,7 @@ namespace NGameBase.Managers
             // Re-arms each toggle control once it reads released, so the next press counts again.
             foreach (string control in m_KeyStates.Keys)
             {
-                bool state = Singleton<InputManager>.Instance.Input.ControlState(PlayerIndex.One, control) == 1 ? true : false;
+                bool state = Singleton<InputManager>.Instance.Input.ControlState(PlayerIndex.One, control) == 1;
                 if (!state)
                     toggle_records.Add(control);
             }
@@ -83,8 +83,8 @@ namespace NGameBase.Managers
         /// <returns></returns>
         public bool GetToggledState(string control)
         {
-            bool state = Singleton<InputManager>.Instance.Input.ControlState(PlayerIndex.One, control) == 1 ? true : false;
-            if (state && m_KeyStates[control] == true)
+            bool state = Singleton<InputManager>.Instance.Input.ControlState(PlayerIndex.One, control) == 1;
+            if (state && m_KeyStates[control])
             {
                 m_KeyStates[control] = false;
                 return true;
@@ -95,7 +95,7 @@ namespace NGameBase.Managers
 
         public void RegisterToggleControl(string control)
         {
-            bool state = Singleton<InputManager>.Instance.Input.ControlState(PlayerIndex.One, control) == 1 ? true : false;
+            bool state = Singleton<InputManager>.Instance.Input.ControlState(PlayerIndex.One, control) == 1;
             // A control already held when registered is not armed, so that press does not count.
             m_KeyStates[control] = !state;
         }

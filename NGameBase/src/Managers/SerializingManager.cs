@@ -43,8 +43,8 @@ namespace NGameBase.Managers
 
             using (StringWriter textWriter = new StringWriter()) {
                 serializer.Serialize(textWriter, obj);
-                using (StringReader stream = new StringReader(textWriter.ToString())) {
-                    T new_object = (T)serializer.Deserialize(stream);
+                using (StringReader textReader = new StringReader(textWriter.ToString())) {
+                    T new_object = (T)serializer.Deserialize(textReader);
                     new_object.OnDeserialized();
                     return new_object;
                 }

@@ -18,7 +18,7 @@ namespace NGameBase.Managers
         private WaveBank m_MusicWaveBank;
         private SoundBank m_MusicSoundBank;
         private Cue m_Music;
-        private string m_QueudMusic;
+        private string m_QueuedMusic;
         #endregion
 
         #region Methods
@@ -39,7 +39,7 @@ namespace NGameBase.Managers
            // The audio engine needs this call every frame for cues to advance.
            m_AudioEngine.Update();
            //note: really queud not real queud
-           if (!string.IsNullOrEmpty(m_QueudMusic))
+           if (!string.IsNullOrEmpty(m_QueuedMusic))
            {
                // The queued track restarts once the current cue stops, so it loops until another
                // name is queued.
@@ -51,7 +51,7 @@ namespace NGameBase.Managers
                    {
                        m_Music.Dispose();
                    }
-                   m_Music = m_MusicSoundBank.GetCue(m_QueudMusic);
+                   m_Music = m_MusicSoundBank.GetCue(m_QueuedMusic);
                    m_Music.Play();                   
                }
            }
@@ -79,7 +79,7 @@ namespace NGameBase.Managers
             {
                 // Only stores the name; playback starts in Update, so Update must keep being
                 // called.
-                m_QueudMusic = music;
+                m_QueuedMusic = music;
             }
             catch (Exception e)
             {
