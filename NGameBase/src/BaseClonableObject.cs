@@ -18,7 +18,7 @@ namespace NGameBase
                 Type typeOfIFace = fieldInfo.FieldType.GetInterface("ICloneable", true);
                 if (typeOfIFace != null)
                 {
-                    ICloneable cloneableValue = (((ICloneable)fieldInfo.GetValue(this)));
+                    ICloneable cloneableValue = (ICloneable)fieldInfo.GetValue(this);
                     // Cloneable fields get a deep copy. Other fields get their value copied, so
                     // reference types are shared.
                     objFields[i].SetValue(objClone, cloneableValue == null ? null : cloneableValue.Clone());
